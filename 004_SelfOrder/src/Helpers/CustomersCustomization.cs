@@ -1,0 +1,6 @@
+namespace SelfOrder.Helpers
+{
+    public class CustomersCustomization
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelfOrder.Helpers
+{
+    public class ThemeHelper
+    {
+
+    }
+}

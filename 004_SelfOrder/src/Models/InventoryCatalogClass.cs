@@ -1,0 +1,8 @@
+namespace SelfOrder.Models
+{
+    public class InventoryCatalogClass
+    {
+        public int CatalogID { get; set; }
+        public string CatalogName { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelfOrder.Objects
+{
+    public interface IStatusBar
+    {
+        int GetHeight();
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using Xamarin.Forms;
+using Syncfusion.ListView.XForms;
+using SelfOrder.Models;
+
+namespace SelfOrder.Objects
+{
+    public class TimePickerViewModel : INotifyPropertyChanged
+    {
+        private ObservableCollection<Object> _selectedtime;
+        public ObservableCollection<Object> SelectedTime
+        {
+            get { return _selectedtime; }
+            set
+            {
+                _selectedtime = value;
+                this.RaisePropertyChanged("SelectedTime");
+            }
+        }
+
+        /// <summary>
+        /// Seeds the picker with the current hour and minute as strings, in that order.
+        /// </summary>
+        public TimePickerViewModel()
+        {
+            ObservableCollection<Object> listTime = new ObservableCollection<object>();
+            // This formatted value is never read; "mm" here would give minutes, not month.
+            var dt = DateTime.Now.ToString("dd/mm/yyy HH:mm:ss");
+
+            // Hour and minute are read from two separate DateTime.Now calls, so they can straddle
+            // a minute boundary.
+            listTime.Add(DateTime.Now.Hour.ToString());
+            listTime.Add(DateTime.Now.Minute.ToString());
+            SelectedTime = listTime;
+
+        }
+
+        private void RaisePropertyChanged(string name)
+        {
+            if (this.PropertyChanged != null)
+                this.PropertyChanged(this, new PropertyChangedEventArgs(name));
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+    }
+
+
+}

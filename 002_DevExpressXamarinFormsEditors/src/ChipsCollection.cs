@@ -7,7 +7,7 @@ namespace DevExpress.XamarinForms.Editors {
     /// Chip list that raises BeforeChipWillBeRemoved with the index before a chip is replaced or
     /// removed.
     /// </summary>
-    class ChipsCollection : BindingList<Chip> {
+    partial class ChipsCollection : BindingList<Chip> {
         #region Events
         internal event InternalChipChangedHandler BeforeChipWillBeRemoved;
         #endregion

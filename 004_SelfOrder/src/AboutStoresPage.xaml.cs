@@ -6,10 +6,12 @@ using System.Threading.Tasks;
 using TouchEffect;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using TouchEffect.Delegates;
 
 namespace SelfOrder
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AboutStoresPage : ContentPage
     {
         bool isAlreadyRun;

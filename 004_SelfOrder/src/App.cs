@@ -9,7 +9,6 @@ using FFImageLoading.Svg.Forms;
 using DevExpress.XamarinForms.Navigation;
 using SelfOrder.Helpers;
 using Newtonsoft.Json;
-using static SelfOrder.Objects.Responses;
 using Newtonsoft.Json.Linq;
 using Syncfusion.Licensing;
 using XCT = Xamarin.CommunityToolkit.Helpers.XCT;

@@ -449,15 +449,15 @@ namespace SelfOrder
                     {
                         // The short delay lets the drawer close before the next page is pushed.
                         await Task.Delay(300);
-                        await Navigation.PushAsync(new ExtrasPage(newMainItem, jsonExtras, storeInfo, isSpecialOffer: true, specialOfferSelectedGroup: extrasSelectedGroup, extrasOriginalList: extrasOriginalList));
+                        await Navigation.PushAsync(new ExtrasPage(newMainItem, jsonExtras, storeInfo, isSubExtra: true, subExtrasSelectedGroup: extrasSelectedGroup, subExtrasOriginalList: extrasOriginalList));
                     }
                     else
                     {
                         await Task.Delay(200);
-                        var result = await WebApiHelper.GetExtraItems(source.Token, storeInfo.Url, storeInfo.DatabaseName, selectedItem.ExtrasItemID, defaultDisabledByCatalog: 0, storeInfo.CatalogID);
-                        if (result.Item1)
+                        var response = await WebApiHelper.GetExtraItems(source.Token, storeInfo.Url, storeInfo.DatabaseName, selectedItem.ExtrasItemID, groupID: 0, storeInfo.CatalogID);
+                        if (response.Item1)
                         {
-                            await Navigation.PushAsync(new ExtrasPage(newMainItem, result.Item2, storeInfo, isSpecialOffer: true, specialOfferSelectedGroup: extrasSelectedGroup, extrasOriginalList: extrasOriginalList));
+                            await Navigation.PushAsync(new ExtrasPage(newMainItem, response.Item2, storeInfo, isSubExtra: true, subExtrasSelectedGroup: extrasSelectedGroup, subExtrasOriginalList: extrasOriginalList));
                         }
                     }
                 }

@@ -1,8 +1,6 @@
 using DevExpress.XamarinForms.Navigation;
 using Newtonsoft.Json;
-using SelfOrder.Infrastructure;
 using SelfOrder.Models;
-using SelfOrder.Models.LocalModels;
 using SelfOrder.Resources;
 using System;
 using System.Linq;

@@ -3,7 +3,6 @@ using SelfOrder.Helpers;
 using SelfOrder.Models;
 using SelfOrder.Objects;
 using SelfOrder.Resources;
-using SelfOrder.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,15 +15,8 @@ using Xamarin.Forms.Xaml;
 
 namespace SelfOrder
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExtrasPage : ContentPage
     {
-        double TotalPrice;
-        int TotalQuantity = 0;
-        List<Models.GetExtraResultLine> selectedExtrasList = new List<Models.GetExtraResultLine>();
-
-        Models.MenuLineType MenuLineType;
-
         private DevExpress.XamarinForms.Navigation.DrawerView drawerView;
         private CollectionView listviewExtras;
         private StackLayout headerLayout;
@@ -50,40 +42,6 @@ namespace SelfOrder
         private Label lblHeader;
         private Syncfusion.ListView.XForms.SfListView listviewSelectedExtras;
         private StackLayout footerDrawerLayout;
-
-        public ExtrasPage(List<Models.GetExtraResultLine> selectedList, double totalPrice, int TotalItemsQuantity, Models.MenuLineType SelectedMenuLineType)
-        {
-            InitializeComponent();
-
-            // Every page instance starts with a quantity of 1, regardless of the totals passed in.
-            lblQuantity.Text = "1";
-            TotalPrice = totalPrice;
-            TotalQuantity = TotalItemsQuantity;
-
-            listviewExtras.SelectionMode = Xamarin.Forms.SelectionMode.None;
-
-            MenuLineType = SelectedMenuLineType;
-            lblTitle.Text = SelectedMenuLineType.Description;
-            lblPrice.Text = SelectedMenuLineType.CalculatedPriceStr;
-            lblInfo.Text = SelectedMenuLineType.Comment;
-
-            // The image path is appended to the configured source; new Uri throws if the result is
-            // not an absolute URI.
-            string URI = StaticClass.AppSettings.ImagesToShowSource + SelectedMenuLineType.Image;
-
-            mainImage.Source = new UriImageSource
-            {
-                Uri = new Uri(URI),
-                CachingEnabled = true,
-            };
-
-            // Loading may block on a network request, so it runs off the UI thread; the
-            // constructor returns before the extras arrive.
-            Task.Run(() =>
-            {
-                getExtras();
-            });
-        }
 
         private void InitializeComponent()
         {
@@ -170,10 +128,7 @@ namespace SelfOrder
             headerLayout.Children.Add(layoutItemInfo);
             listviewExtras.Header = headerLayout;
 
-            var extrasTemplateLoader = new ExtrasItemTemplate { root = this };
-            var extrasTemplate = new DataTemplate(extrasTemplateLoader.LoadDataTemplate);
-            extrasTemplateLoader.parentValues = new object[] { extrasTemplate, listviewExtras, mainLayout, drawerView, this };
-            listviewExtras.ItemTemplate = extrasTemplate;
+            listviewExtras.ItemTemplate = CreateExtrasItemTemplate();
 
             var footerLayout = new StackLayout();
 
@@ -500,10 +455,7 @@ namespace SelfOrder
             };
             listviewSelectedExtras.Loaded += listviewSelectedExtras_Loaded;
 
-            var selectedExtrasTemplateLoader = new SelectedExtrasItemTemplate { root = this };
-            var selectedExtrasTemplate = new DataTemplate(selectedExtrasTemplateLoader.LoadDataTemplate);
-            selectedExtrasTemplateLoader.parentValues = new object[] { selectedExtrasTemplate, listviewSelectedExtras, drawerView, this };
-            listviewSelectedExtras.ItemTemplate = selectedExtrasTemplate;
+            listviewSelectedExtras.ItemTemplate = CreateSelectedExtrasItemTemplate();
 
             drawerView.DrawerContent = listviewSelectedExtras;
 
@@ -608,232 +560,6 @@ namespace SelfOrder
             drawerView.DrawerFooterContent = footerDrawerLayout;
 
             Content = drawerView;
-        }
-
-        private void getExtras()
-        {
-            // The resajt flag is sent as true only when the previous page is an
-            // ExtrasCategoriesPage that has it set.
-            bool IsResajt = (App.lastPage != null && App.lastPage is ExtrasCategoriesPage extrasCategoriesPage && extrasCategoriesPage.isResajt);
-
-            if (!App.IsInOfflineMode)
-                App.selectedProduct_ExtrasList = RequestServer.SendRequest<List<Models.GetExtraResultLine>>(URLString.GetExtras_WebSaxService + "sSessionID=" + Settings.LoginKey +
-                                                                                                            "&sLanguage=" + Settings.AppLanguage +
-                                                                                                            "&sCustomerID=" + ParentMenusPage.SelectedMenuLineType.POSID +
-                                                                                                            "&sStoreID=" + StaticClass.AppSettings.StoreID +
-                                                                                                            "&sExpeditionType=" + StaticClass.isToGo +
-                                                                                                            "&sIsOnlyParentItem=0" +
-                                                                                                            "&sIsResajt=" + IsResajt,
-                                                                                                            Method.GET, "Extras");
-            else
-            {
-                // Offline, a missing entity keeps whatever App.selectedProduct_ExtrasList already
-                // held.
-                var entity = StaticClass.GetEntityProduct_Extras(StaticClass.offlineProductID);
-                if (entity != null)
-                    App.selectedProduct_ExtrasList = entity.Extras;
-            }
-
-            // ItemsSource must be set on the main thread. A null result leaves the list unchanged
-            // instead of clearing it.
-            if (App.selectedProduct_ExtrasList != null)
-                Device.BeginInvokeOnMainThread(() => listviewExtras.ItemsSource = App.selectedProduct_ExtrasList);
-        }
-
-        void listviewExtras_ItemTapped(System.Object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
-        {
-            ExtrasCategoriesPage NewPage;
-            Models.GetExtraResultLine SelectedExtra = (Models.GetExtraResultLine)e.DataItem;
-
-            // Picks the page directly beneath this one; the stack must hold at least two pages or
-            // the index is out of range.
-            var count = (Navigation.NavigationStack.Count - 2);
-            Page page = Navigation.NavigationStack[count];
-
-            // When the page below is another ExtrasPage, a fresh ExtrasPage carrying the current
-            // selection becomes the return target instead of the stale one.
-            if (page is ExtrasPage)
-                NewPage = new ExtrasCategoriesPage(SelectedExtra.Code, SelectedExtra.ExtraName, selectedExtrasList, TotalPrice, TotalQuantity, MenuLineType, new ExtrasPage(selectedExtrasList, TotalPrice, TotalQuantity, MenuLineType));
-            else
-                NewPage = new ExtrasCategoriesPage(SelectedExtra.Code, SelectedExtra.ExtraName, selectedExtrasList, TotalPrice, TotalQuantity, MenuLineType, page);
-
-            NewPage.BackgroundColor = Color.FromHex(StaticClass.AppSettings.BackgroundColor);
-            NewPage.CategoryLineType = Models.MenuLineCategoryType.ExtraCategory;
-
-            Navigation.PushAsync(NewPage);
-        }
-
-        void btnBack_Clicked(System.Object sender, System.EventArgs e)
-        {
-            // Same rule as the hardware back button: keep selections on a new ExtrasPage, or fall
-            // back to the order page.
-            if (selectedExtrasList.Count > 0)
-            {
-                Page NewPage = new ExtrasPage(selectedExtrasList, TotalPrice, TotalQuantity, MenuLineType);
-
-                NewPage.BackgroundColor = Color.FromHex(StaticClass.AppSettings.BackgroundColor);
-
-                Navigation.PushAsync(NewPage);
-            }
-            else
-            {
-                this.Navigation.PushAsync(new OrderPage(false, !Settings.IsTakeMenu, false));
-            }
-        }
-
-        void listviewSelectedExtras_Loaded(System.Object sender, Syncfusion.ListView.XForms.ListViewLoadedEventArgs e)
-        {
-            // Subscribing only after the list has loaded keeps selection events raised during
-            // initial loading from reaching the handler.
-            listviewSelectedExtras.SelectionChanged += ListviewSelectedExtras_SelectionChanged;
-        }
-
-        private void ListviewSelectedExtras_SelectionChanged(object sender, Syncfusion.ListView.XForms.ItemSelectionChangedEventArgs e)
-        {
-            foreach (Models.SelectedProductExtra a in e.AddedItems)
-            {
-                // Contains check keeps selectedExtrasList free of duplicates when the same extra
-                // is re-added.
-                if (selectedExtrasList.Contains(a.Extra) == false)
-                    selectedExtrasList.Add(a.Extra);
-            }
-
-            foreach (Models.SelectedProductExtra a in e.RemovedItems)
-            {
-                selectedExtrasList.Remove(a.Extra);
-            }
-
-            // Detach before replacing SelectedItems below, otherwise the assignment would fire
-            // this handler recursively while the selection is being rebuilt.
-            listviewSelectedExtras.SelectionChanged -= ListviewSelectedExtras_SelectionChanged;
-
-            var SelectedList = listviewSelectedExtras.SelectedItems;
-
-            // The handler was detached just above, so replacing SelectedItems here does not raise
-            // SelectionChanged again and re-enter this method.
-            var copy = new List<Models.SelectedProductExtra>(SelectedList.Cast<Models.SelectedProductExtra>());
-
-            // Keep only rows whose extra is still in selectedExtrasList, so the visible selection
-            // and the list never disagree. Iterating over SelectedList while removing from the
-            // copy avoids modifying the collection being enumerated.
-            foreach (Models.SelectedProductExtra p in SelectedList)
-            {
-                if (selectedExtrasList.Contains(p.Extra) == false)
-                    copy.Remove(p);
-            }
-
-            listviewSelectedExtras.SelectedItems = new ObservableCollection<object>(copy);
-
-            listviewSelectedExtras.SelectionChanged += ListviewSelectedExtras_SelectionChanged;
-        }
-
-        void Minus_Event(System.Object sender, TouchEffect.TouchEffectEventArgs e)
-        {
-            //Quantity Changed
-            var newQuantity = Convert.ToInt16(lblQuantity.Text) - 1;
-            // Quantity never drops below 1; for example "1" minus one gives 0, which is shown as
-            // "1".
-            lblQuantity.Text = (newQuantity <= 0) ? "1" : newQuantity.ToString();
-        }
-
-        void Plus_Event(System.Object sender, TouchEffect.TouchEffectEventArgs e)
-        {
-            //Quantity Changed
-            var newQuantity = Convert.ToInt16(lblQuantity.Text) + 1;
-            // Convert.ToInt16 on the label text means the counter stays within the Int16 range.
-            lblQuantity.Text = (newQuantity <= 0) ? "1" : newQuantity.ToString();
-        }
-
-        void Add_Event(System.Object sender, TouchEffect.TouchEffectEventArgs e)
-        {
-            //Add Product Here
-
-            StaticClass.AddNewExtrasToCart(lblQuantity.Text, selectedExtrasList, lblTitle.Text, lblPrice.Text, mainImage.Source.ToString(), MenuLineType, lblComments.Text);
-
-            // The cart entry is added before the page is dismissed toward the order page, so the
-            // order page receives the updated cart.
-            StaticClass.OnExtrasDismissed(this, new OrderPage(false, !Settings.IsTakeMenu, false));
-        }
-
-        void CancelButton_Event(System.Object sender, TouchEffect.TouchEffectEventArgs e)
-        {
-            drawerView.IsDrawerOpened = false;
-        }
-
-        void SaveButton_Event(System.Object sender, TouchEffect.TouchEffectEventArgs e)
-        {
-            drawerView.IsDrawerOpened = false;
-            var secondSelectedList = listviewSelectedExtras.SelectedItems;
-
-            // Merges the drawer selection into the shared extras list without adding an extra that
-            // is already present.
-            foreach (Models.SelectedProductExtra p in secondSelectedList)
-            {
-                if (App.selectedProduct_ExtrasList.Contains(p.Extra) == false)
-                    App.selectedProduct_ExtrasList.Add(p.Extra);
-            }
-
-            // The constructor never reads its first argument, so null is accepted here; the chosen
-            // extras travel through App.selectedProduct_ExtrasList instead.
-            ExtrasPage NewPage = new ExtrasPage(null, TotalPrice, TotalQuantity, MenuLineType);
-
-            NewPage.BackgroundColor = Color.FromHex(StaticClass.AppSettings.BackgroundColor);
-
-            Navigation.PushAsync(NewPage);
-        }
-
-        void BackButton_Event(System.Object sender, TouchEffect.TouchEffectEventArgs e)
-        {
-            // The back icon toggles the drawer rather than leaving the page.
-            drawerView.IsDrawerOpened = !drawerView.IsDrawerOpened;
-        }
-
-        void drawerView_DrawerClosed(System.Object sender, DevExpress.XamarinForms.Navigation.DrawerClosedEventArgs e)
-        {
-            btnBack.IsVisible = false;
-            lblHeaderTitle.IsVisible = false;
-        }
-
-        void drawerView_DrawerOpened(System.Object sender, DevExpress.XamarinForms.Navigation.DrawerOpenedEventArgs e)
-        {
-            btnBack.IsVisible = true;
-            lblHeaderTitle.IsVisible = true;
-        }
-
-        void Expander_ExpandCollapseAnimationEnded(object sender, System.EventArgs e)
-        {
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            // An open drawer is closed first and the back press is consumed, so the page stays
-            // where it is.
-            if (drawerView.IsDrawerOpened)
-            {
-                drawerView.IsDrawerOpened = false;
-                return true;
-            }
-
-            // With extras chosen, a new ExtrasPage keeping them is pushed; otherwise the user goes
-            // to the order page. Returning true always suppresses the default back navigation.
-            if (selectedExtrasList.Count > 0)
-            {
-                Page NewPage = new ExtrasPage(selectedExtrasList, TotalPrice, TotalQuantity, MenuLineType);
-
-                NewPage.BackgroundColor = Color.FromHex(StaticClass.AppSettings.BackgroundColor);
-
-                Navigation.PushAsync(NewPage);
-            }
-            else
-            {
-                this.Navigation.PushAsync(new OrderPage(false, !Settings.IsTakeMenu, false));
-            }
-
-            return true;
-        }
-
-        void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
-        {
         }
     }
 }

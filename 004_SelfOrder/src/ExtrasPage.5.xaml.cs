@@ -1,12 +1,6 @@
 using FFImageLoading.Svg.Forms;
 using Newtonsoft.Json;
-using SelfOrder.APIModels;
-using SelfOrder.APIModels.API_Send;
-using SelfOrder.APIModels.API_Send.API_Add;
-using SelfOrder.APIModels.API_Send.API_Checkout;
-using SelfOrder.APIModels.API_Send.API_Table;
 using SelfOrder.Helpers;
-using SelfOrder.Interfaces;
 using SelfOrder.Objects;
 using SelfOrder.Resources;
 using System;
@@ -15,143 +9,12 @@ using System.Linq;
 using TouchEffect;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace SelfOrder
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExtrasPage : ContentPage
     {
-        public ExtrasPage()
-        {
-            InitializeComponent();
-
-            try
-            {
-                NavigationPage.SetHasNavigationBar(this, false);
-                NavigationPage.SetHasBackButton(this, false);
-                On<iOS>().SetUseSafeArea(true);
-
-                // Top and bottom margins come from platform services, keeping content clear of
-                // notches and system bars.
-                GridMain.Margin = new Thickness(0, DependencyService.Get<ISafeAreaTopInset>().SafeAreaInset, 0, DependencyService.Get<ISafeAreaBottomInset>().SafeAreaInset);
-
-                // The method is async void and is not awaited, so page building continues before
-                // the status reply arrives, and errors are reported inside it rather than here.
-                CheckOrderStatus();
-                BuildTabsPage();
-            }
-            catch (Exception e)
-            {
-                Stat.ErrorReport(e);
-            }
-
-        }
-
-        /// <summary>
-        /// A null response or a null Orderstatusblk throws; the catch reports it and no navigation
-        /// happens.
-        /// </summary>
-        async void CheckOrderStatus()
-        {
-            try
-            {
-                //CHECK IF BILL HAS BEEN REQUESTED
-                IAPI_HttpJsonInterface aPI_HttpJsonInterface = RestService.For<IAPI_HttpJsonInterface>(AppSettings.ServerURL_HTTP);
-
-                string jsonTableQuery = JsonConvert.SerializeObject(new API_Checkout_Order_Query { Check = new API_Check { Tabno = AppSettings.Tabno, Chkno = AppSettings.Chkno } });
-
-                API_Checkout_OrderStatus_Resp api_Checkout_OrderStatus_Resp = await aPI_HttpJsonInterface.API_Checkout_OrderStatus(jsonTableQuery, AppSettings.APIToken);
-
-                // Navigation target 0 is taken unless the status is FULLPAID and the order is
-                // unlocked. Execution continues afterwards, so the bill checks below may navigate
-                // again.
-                if (api_Checkout_OrderStatus_Resp.Orderstatusblk.Status2 != "FULLPAID" || (api_Checkout_OrderStatus_Resp.Orderstatusblk.LockOrder))
-                {
-                    await Stat.NavigationHelper(0, true, true);
-                }
-
-                // BillRequested is compared as a string; values other than "False" and
-                // "CounterBill" cause no navigation.
-                if (AppSettings.BillRequested == "False")
-                {
-                    await Stat.NavigationHelper(3, true, true);
-                }
-                else if (AppSettings.BillRequested == "CounterBill")
-                {
-                    await Stat.NavigationHelper(2, true, true);
-                }
-            }
-            catch (Exception e)
-            {
-                Stat.ErrorReport(e);
-            }
-        }
-
-        void BuildTabsPage()
-        {
-            try
-            {
-                List<API_Item_BillItem> GenericItems = new List<API_Item_BillItem>();
-                // Only items flagged as generic are listed. Every price is formatted with the
-                // current culture's currency symbol and two decimals.
-                GenericItems = AppSettings.BillItems.Where(x => x.Genericitem == true).ToList();
-
-                foreach (var item in GenericItems)
-                {
-                    string StrPrice;
-                    string StrName = item.Item.Itemname;
-                    // With a second price the label shows both, e.g. 4.5 and 6 give "$4.50/$6.00"
-                    // in en-US; otherwise only Price1 is shown.
-                    if (item.Price2 > 0)
-                    {
-                        StrPrice = string.Format("{0:C2}", item.Price1) + "/" + string.Format("{0:C2}", item.Price2);
-                    }
-                    else
-                    {
-                        StrPrice = string.Format("{0:C2}", item.Price1);
-                    }
-                    GenericItemList.Add(new GenericItem
-                    {
-                        GenericItemName = StrName,
-                        GenericItemPrice = StrPrice,
-                    });
-                }
-
-                bool Favoritesenabled;
-                // A missing settings chain throws and is swallowed, leaving FavoritesEnabled
-                // unchanged. A null flag counts as enabled.
-                try
-                {
-                    Favoritesenabled = AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Favoritesenabled == null ? true : (bool)AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Favoritesenabled;
-                    FavoritesEnabled = Favoritesenabled;
-                }
-                catch
-                {
-
-                }
-
-                // One try covers all four flags, so an exception in any of them leaves that flag
-                // and the later ones at their previous values.
-                try
-                {
-                    AppSettings.Popularenabled = AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Popularenabled == null ? true : (bool)AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Popularenabled;
-                    AppSettings.Sidesenabled = AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Sidesenabled == null ? true : (bool)AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Sidesenabled;
-                    AppSettings.Drinksenabled = AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Drinksenabled == null ? true : (bool)AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Drinksenabled;
-                    AppSettings.Quickpicenabled = AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Quickpicenabled == null ? true : (bool)AppSettings.BillMain.Menugroup.Groupsetting.Tabs.Quickpicenabled;
-                }
-                catch
-                {
-
-                }
-            }
-            catch (Exception e)
-            {
-                Stat.ErrorReport(e);
-            }
-        }
-
         DataTemplate CreateExtrasItemTemplate()
         {
             return new DataTemplate(() =>
@@ -274,41 +137,6 @@ namespace SelfOrder
                 stackItem.Children.Add(frameItem);
                 return stackItem;
             });
-        }
-
-        /// <summary>
-        /// The back press is handled by popping this page, and returning true stops the platform's
-        /// default back action.
-        /// </summary>
-        protected override bool OnBackButtonPressed()
-        {
-            this.Navigation.PopAsync();
-            return true;
-        }
-
-        private async void GridTap_Event(object sender, EventArgs e)
-        {
-            // Assumes the frame's parent is a Grid whose first child is a Label bound to an
-            // API_Item_BillItem; any other tree or binding context throws on the cast.
-            Grid grid = ((Frame)sender).Parent as Grid;
-            API_Item_BillItem billItem = (API_Item_BillItem)((Label)grid.Children[0]).BindingContext;
-
-            // The kiosk timer restarts on every tap, before any branch runs.
-            Stat.RestartKioskTimer();
-            // CallAlert takes precedence; then an item with no modifiers is added directly, and
-            // otherwise the page navigates to target 8 with the item.
-            if (billItem.CallAlert == true)
-            {
-                await Stat.callAlert(billItem);
-            }
-            else if (billItem.Modifiercount == 0)
-            {
-                await Stat.AddItem(billItem);
-            }
-            else
-            {
-                await Stat.NavigationHelper(8, true, true, billItem);
-            }
         }
     }
 }

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SelfOrder.Objects;
 using Plugin.InputKit.Shared.Controls;
-using SelfOrder.CustomViews;
 using Syncfusion.ListView.XForms;
 using TouchEffect;
 
@@ -14,7 +13,7 @@ namespace SelfOrder {
         /// IsChecked, MultipleSelection, Name, Comments, CommentsVisibility, RetailPrice and
         /// Status.
         /// </summary>
-        private DataTemplate CreateExtrasItemTemplate () {
+        private DataTemplate CreateSelectedExtrasItemTemplate () {
             return new DataTemplate(() => {
                 var touchEffect = new TouchEff();
                 // The handler is attached inside the factory, so every realised row gets its own

@@ -17,7 +17,6 @@ using TouchEffect.EventArgs;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
-using static SelfOrder.Objects.MyExtensions;
 
 namespace SelfOrder
 {

@@ -6,7 +6,6 @@ using SelfOrder.Objects;
 using SelfOrder.Helpers;
 using System.Threading;
 using System.Threading.Tasks;
-using SelfOrder.Views.Pages;
 
 namespace SelfOrder
 {

@@ -1,53 +1,11 @@
 using Newtonsoft.Json;
-using SelfOrder.Classes;
-using SelfOrder.Http;
-using SelfOrder.Http.Response;
-using SelfOrder.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SelfOrder
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ItemsPage : ContentPage
     {
-        /// <summary>
-        /// Sets the header from SelfItemPage._storeInfo, so that must be loaded before this page is
-        /// built, or the property reads fail.
-        /// </summary>
-        public ItemsPage()
-        {
-            InitializeComponent();
-
-            if (SelfItemPage._storeInfo.expressOrderingPoll == "Z")
-            {
-                lblHeaderTitle.Text = SelfItemPage._storeInfo.expressOrderingText;
-            }
-            else if (SelfItemPage._storeInfo.expressOrderingPoll == "S")
-            {
-                lblHeaderTitle.Text = SelfItemPage._storeInfo.expressOrderingText;
-            }
-            else if (SelfItemPage._storeInfo.expressOrderingPoll == "L")
-            {
-                lblHeaderTitle.Text = SelfItemPage._storeInfo.expressOrderingText;
-            }
-            else
-            {
-                // For any other poll value, the header gets a pickup suffix; exact "Abholung" is
-                // shown as is so it is not doubled, e.g. "Express" becomes "Express Abholung".
-                if (SelfItemPage._storeInfo.expressOrderingText == "Abholung")
-                {
-                    lblHeaderTitle.Text = "Abholung";
-                }
-                else
-                {
-                    lblHeaderTitle.Text = SelfItemPage._storeInfo.expressOrderingText + " Abholung";
-                }
-
-            }
-          
-        }
-
         private static DataTemplate CreateTitleTemplate()
         {
             return new DataTemplate(() =>

@@ -1,4 +1,3 @@
-using SelfOrder.ViewModels;
 using System;
 using FFImageLoading.Forms;
 using TouchEffect;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SelfOrder
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ItemsPage : ContentPage
     {
         private object LoadDataTemplate()
@@ -146,11 +144,7 @@ namespace SelfOrder
                     Padding = new Thickness(0d),
                     HasShadow = true,
                     CornerRadius = 10f,
-                    Visual = new OnPlatform<IVisual>
-                    {
-                        iOS = VisualMarker.Material,
-                        Android = VisualMarker.Default
-                    },
+                    Visual = Device.RuntimePlatform == Device.iOS ? VisualMarker.Material : VisualMarker.Default,
                     Content = grid
                 };
 

@@ -17,7 +17,7 @@ namespace SelfOrder
 					Margin = new Thickness(0),
 					Padding = new Thickness(0),
 					HasShadow = false,
-					Visual = new OnPlatform<IVisual> { iOS = VisualMarker.Material, Android = VisualMarker.Default }
+					Visual = Device.RuntimePlatform == Device.iOS ? VisualMarker.Material : VisualMarker.Default
 				};
 
 				// The trigger applies only while the bound Selected equals Value. When it stops

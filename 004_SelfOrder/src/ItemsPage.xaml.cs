@@ -38,6 +38,9 @@ namespace SelfOrder
         public ItemsPage(StoresClass item)
         {
             InitializeComponent();
+            listviewItems.GroupHeaderTemplate = CreateTitleTemplate();
+            listviewItems.ItemTemplate = (DataTemplate)LoadDataTemplate();
+            colViewCategories.ItemTemplate = new DataTemplate(new CategoryTemplate { root = this }.LoadDataTemplate);
             statusBarHeight = DependencyService.Get<IStatusBar>().GetHeight();
             lblHeaderTitle.Margin = btnSearch.Margin = btnBack.Margin = new Thickness(0, statusBarHeight, 0, 0);
 
@@ -91,7 +94,7 @@ namespace SelfOrder
                 ParentLayout.Children.Remove(ShimmerControl);
                 if (!string.IsNullOrWhiteSpace(storeInfo.GeneralStoreMessage))
                 {
-                    await DisplayAlert(Resources.AppResources.Information, storeInfo.GeneralStoreMessage, Resources.AppResources.OK);
+                    await DisplayAlert(SelfOrder.Resources.AppResources.Information, storeInfo.GeneralStoreMessage, SelfOrder.Resources.AppResources.OK);
                 }
                 if (orderItems > 0 && !storeInfo.MenuNavigation)
                 {
@@ -290,7 +293,7 @@ namespace SelfOrder
             // Unavailable items show a warning and release the tap lock without requesting extras.
             if(!item.Status)
             {
-                await DisplayAlert(Resources.AppResources.Warning, AppResources.ItemIsNotAvailable, AppResources.OK);
+                await DisplayAlert(SelfOrder.Resources.AppResources.Warning, AppResources.ItemIsNotAvailable, AppResources.OK);
                 eventIsRaised = false;
                 return;
             }
@@ -298,7 +301,7 @@ namespace SelfOrder
             var response = await WebApiHelper.GetExtraItems(source.Token, storeInfo.Url, storeInfo.DatabaseName, item.InventoryItemID, -1, storeInfo.CatalogID);
             if (response.Success)
             {
-                await Navigation.PushAsync(new ExtrasPage(item, response.ExtrasItems, storeInfo));
+                await Navigation.PushAsync(new ExtrasPage(item, response.ExtrasItems, storeInfo, false, null, null));
             }
             // The lock is released whether or not the extras request succeeded.
             eventIsRaised = false;

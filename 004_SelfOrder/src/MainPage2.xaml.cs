@@ -53,7 +53,7 @@ namespace SelfOrder
                 // combination opens the store list instead.
                 if (store != 0 && group == 0)
                 {
-                    var answer1 = await WebApiHelper.GetStores(null, source.Token, true, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID, 0, 0, 0, 0, (int)StoresOrders.Cnt);
+                    var answer1 = await WebApiHelper.GetStores(null, source.Token, true, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID, 0, 0, 0, 0, 5);
                     if (answer1.status)
                     {
                         // Only the first store returned is used, and the list is read without a

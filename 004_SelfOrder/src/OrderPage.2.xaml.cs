@@ -1,4 +1,5 @@
 using Rg.Plugins.Popup.Extensions;
+using CardHelper = SelfOrder.Helpers.CardHelper;
 using SelfOrder.Helpers;
 using SelfOrder.Models;
 using System;
@@ -25,7 +26,7 @@ namespace SelfOrder
 
 			// Sending only proceeds while the button still shows the SendOrder text and the basket
 			// has items.
-			if (orderItems.Count == 0 || btnSendOrder.Text != Resources.AppResources.SendOrder)
+			if (orderItems.Count == 0 || btnSendOrder.Text != SelfOrder.Resources.AppResources.SendOrder)
 			{
 				isBusy = false;
 				return;
@@ -33,7 +34,7 @@ namespace SelfOrder
 
 			if (customerID == 0)
 			{
-				await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.PleaseSelectNewRegister, Resources.AppResources.OK);
+				await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.PleaseSelectNewRegister, SelfOrder.Resources.AppResources.OK);
 				isBusy = false;
 				return;
 			}
@@ -42,12 +43,12 @@ namespace SelfOrder
 			// means no slot was picked.
 			if (frameSelectDateTime.IsVisible && lblSelectDateTime.Text == selectDateText)
 			{
-				await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.PleaseSelecteDateTime, Resources.AppResources.OK);
+				await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.PleaseSelecteDateTime, SelfOrder.Resources.AppResources.OK);
 				isBusy = false;
 				return;
 			}
 
-			if (await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.SendOrderQuestion, Resources.AppResources.OK, Resources.AppResources.Cancel) == true)
+			if (await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.SendOrderQuestion, SelfOrder.Resources.AppResources.OK, SelfOrder.Resources.AppResources.Cancel) == true)
 			{
 				if (paymentMethod == 1)
 				{
@@ -71,7 +72,7 @@ namespace SelfOrder
 					if (access_token.Item1 != 0)
 					{
 						CancelLoadingEvent();
-						await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.CardError + access_token.Item1 + "\r\n" + Resources.AppResources.CardErrorText, Resources.AppResources.OK);
+						await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.CardError + access_token.Item1 + "\r\n" + SelfOrder.Resources.AppResources.CardErrorText, SelfOrder.Resources.AppResources.OK);
 						return;
 					}
 
@@ -86,17 +87,17 @@ namespace SelfOrder
 					if (order_code.Item1 != 0)
 					{
 						CancelLoadingEvent();
-						await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.CardError + order_code.Item1 + "\r\n" + Resources.AppResources.CardErrorText, Resources.AppResources.OK);
+						await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.CardError + order_code.Item1 + "\r\n" + SelfOrder.Resources.AppResources.CardErrorText, SelfOrder.Resources.AppResources.OK);
 						return;
 					}
 
-					webView.Source = "https://www.vivapayments.com/web/checkout?ref=" + order_code.Item2;
+					webView.Source = (Environment.GetEnvironmentVariable("VIVA_CHECKOUT_URL") ?? "https://www.vivapayments.com") + "/web/checkout?ref=" + order_code.Item2;
 
 					await LoadingHelper.DialogHide();
 
 					webView.IsVisible = true;
 					bottomStackLayout.IsVisible = false;
-					lblHeaderTitle.Text = Resources.AppResources.CardValidationTitle;
+					lblHeaderTitle.Text = SelfOrder.Resources.AppResources.CardValidationTitle;
 				}
 			}
 			else
@@ -112,7 +113,7 @@ namespace SelfOrder
 		{
 			if (paymentMethod == 2)
 			{
-				lblHeaderTitle.Text = Resources.AppResources.OrderTitle;
+				lblHeaderTitle.Text = SelfOrder.Resources.AppResources.OrderTitle;
 
 				webView.IsVisible = false;
 				bottomStackLayout.IsVisible = true;
@@ -158,13 +159,13 @@ namespace SelfOrder
 				}
 				else
 				{
-					await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.ErrorOnSendingOrder, Resources.AppResources.OK);
+					await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.ErrorOnSendingOrder, SelfOrder.Resources.AppResources.OK);
 				}
 			}
 			catch
 			{
 				await LoadingHelper.DialogHide();
-				await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.ErrorOnSendingOrder, Resources.AppResources.OK);
+				await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.ErrorOnSendingOrder, SelfOrder.Resources.AppResources.OK);
 			}
 
 			CancelLoadingEvent();

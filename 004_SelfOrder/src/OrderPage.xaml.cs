@@ -43,6 +43,7 @@ namespace SelfOrder
         public OrderPage(List<ItemsGroupDto> itemsList, StoresClass storeInfo)
         {
             InitializeComponent();
+            listviewOrder.ItemTemplate = CreateOrderItemTemplate();
             int StatusBarHeight = DependencyService.Get<Objects.IStatusBar>().GetHeight();
             btnBack.Margin = new Thickness(0, StatusBarHeight, 0, 0);
             lblHeaderTitle.Margin = new Thickness(0, StatusBarHeight, 40, 0); 
@@ -137,9 +138,9 @@ namespace SelfOrder
             // at all, leaves a minimum order of 0.
             storeInfo.MinimumOrder = 0;
             storeInfo.DeliveryTime = 0;
-            paymentMethod = Preferences.Get("PaymentMethod", (int)PaymentType.Cash);
-            lblPaymentMethod.Text = paymentMethod == (int)PaymentType.Cash ? SelfOrder.Resources.AppResources.Cash : paymentMethod == (int)PaymentType.Card ? SelfOrder.Resources.AppResources.Card : "";
-            PaymentMethodImage.Source = paymentMethod == (int)PaymentType.Cash ? "imgCash.svg" : "imgCard.svg";
+            paymentMethod = Preferences.Get("PaymentMethod", (int)PaymentMethods.Metrita);
+            lblPaymentMethod.Text = paymentMethod == (int)PaymentMethods.Metrita ? SelfOrder.Resources.AppResources.Cash : paymentMethod == (int)PaymentMethods.Karta ? SelfOrder.Resources.AppResources.Card : "";
+            PaymentMethodImage.Source = paymentMethod == (int)PaymentMethods.Metrita ? "imgCash.svg" : "imgCard.svg";
 
             var customer = DatabaseHelper.db().Table<CustomerClass>().Where(x => x.IsDefault == true).FirstOrDefault();
             if (customer != null)
@@ -296,8 +297,8 @@ namespace SelfOrder
             stlPaymentMethod.IsVisible = true;
             stlRetailDelivery.IsVisible = false;
             lblHeader.Text = SelfOrder.Resources.AppResources.PaymentMethod;
-            rdbCash.IsChecked = paymentMethod == (int)PaymentType.Cash ? true : false;
-            rdbCard.IsChecked = paymentMethod == (int)PaymentType.Card ? true : false;
+            rdbCash.IsChecked = paymentMethod == (int)PaymentMethods.Metrita ? true : false;
+            rdbCard.IsChecked = paymentMethod == (int)PaymentMethods.Karta ? true : false;
             drawerView.IsDrawerOpened = true;
         }
 
@@ -315,10 +316,10 @@ namespace SelfOrder
         void DrawerPaymentMethod_Event(VisualElement sender, TouchCompletedEventArgs args)
         {
             Grid senderfild = (Grid)sender;
-            paymentMethod = senderfild == grdCard ? (int)PaymentType.Card : (int)PaymentType.Cash;
+            paymentMethod = senderfild == grdCard ? (int)PaymentMethods.Karta : (int)PaymentMethods.Metrita;
             Preferences.Set("PaymentMethod", paymentMethod);
-            lblPaymentMethod.Text = paymentMethod == (int)PaymentType.Cash ? SelfOrder.Resources.AppResources.Cash : paymentMethod == (int)PaymentType.Card ? SelfOrder.Resources.AppResources.Card : "";
-            PaymentMethodImage.Source = paymentMethod == (int)PaymentType.Cash ? "imgCash.svg" : "imgCard.svg";
+            lblPaymentMethod.Text = paymentMethod == (int)PaymentMethods.Metrita ? SelfOrder.Resources.AppResources.Cash : paymentMethod == (int)PaymentMethods.Karta ? SelfOrder.Resources.AppResources.Card : "";
+            PaymentMethodImage.Source = paymentMethod == (int)PaymentMethods.Metrita ? "imgCash.svg" : "imgCard.svg";
             drawerView.IsDrawerOpened = false;
         }
 
@@ -457,8 +458,8 @@ namespace SelfOrder
         {
             if (cancelNavigation == false
                 && Uri.TryCreate(e.Url, UriKind.Absolute, out var resultUri)
-                && resultUri.Scheme == Uri.UriSchemeHttps
-                && string.Equals(resultUri.Host, "www.vivapayments.com", StringComparison.OrdinalIgnoreCase)
+                && resultUri.Scheme == new Uri(Environment.GetEnvironmentVariable("VIVA_CHECKOUT_URL") ?? "https://www.vivapayments.com").Scheme
+                && string.Equals(resultUri.Host, new Uri(Environment.GetEnvironmentVariable("VIVA_CHECKOUT_URL") ?? "https://www.vivapayments.com").Host, StringComparison.OrdinalIgnoreCase)
                 && resultUri.AbsolutePath.StartsWith("/web/checkout/result", StringComparison.OrdinalIgnoreCase))
             {
                 var eventId = GetQueryValue(resultUri, "eventId");

@@ -76,16 +76,16 @@ namespace SelfOrder
                 if (item.EnableCatalogs)
                 {
                     var result = await WebApiHelper.GetInventoryCatalog(source.Token, item.StoreID, item.DatabaseName);
-                    if (result.check)
+                    if (result.status)
                     {
-                        string action = await DisplayActionSheet(AppResources.CatalogSelection, AppResources.Cancel, null, result.catalogs.Select(x => x.CatalogName).ToArray());
+                        string action = await DisplayActionSheet(AppResources.CatalogSelection, AppResources.Cancel, null, result.data.Select(x => x.CatalogName).ToArray());
                         // Cancel or dismissing the sheet (null or blank) leaves the page without
                         // navigating.
                         if (action == AppResources.Cancel || string.IsNullOrWhiteSpace(action)) return;
 
                         // Catalogs are matched by display name, so with duplicate names the first
                         // one's ID is used.
-                        item.CatalogID = result.catalogs.Where(x=>x.CatalogName == action).Select(x=>x.CatalogID).FirstOrDefault();
+                        item.CatalogID = result.data.Where(x=>x.CatalogName == action).Select(x=>x.CatalogID).FirstOrDefault();
                         await Navigation.PushAsync(new ItemsPage(item));
                     }
                 }

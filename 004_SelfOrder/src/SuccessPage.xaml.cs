@@ -1,5 +1,4 @@
 using SelfOrder.Models;
-using SelfOrder.Services;
 using System;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;

@@ -15,7 +15,7 @@ namespace SelfOrder.Helpers
         public static async Task DialogShow()
         {
             if (PopupNavigation.Instance.PopupStack.Count == 0)
-                await PopupNavigation.Instance.PushAsync(new Pages.LoadingDialog(), true);
+                await PopupNavigation.Instance.PushAsync(new LoadingDialog(), true);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace SelfOrder.Helpers
     {
         #region >--------------- Server's IP ---------------<
         //BASE URL
-        private const string serverIP = "http://server.example:65123";
+        private static readonly string serverIP = Environment.GetEnvironmentVariable("SELFORDER_SERVER") ?? "http://server.example:65123";
 
         //BASE URL
         public static string GetServerIP()
@@ -25,7 +25,7 @@ namespace SelfOrder.Helpers
 
         #region >--------------- Catalog APIs ---------------<
 
-        public async static Task<(bool, List<InventoryCatalogClass>)> GetInventoryCatalog(CancellationToken token, int storeID, string databaseName)
+        public async static Task<(bool status, List<InventoryCatalogClass> data)> GetInventoryCatalog(CancellationToken token, int storeID, string databaseName)
         {
             try
             {
@@ -94,7 +94,7 @@ namespace SelfOrder.Helpers
         #endregion >--------------- eof Inventory APIs ---------------<
 
         #region >--------------- Store APIs ---------------<
-        public async static Task<(bool, List<StoresClass>)> GetStores(CollectionView listview, CancellationToken token, bool getAllStores, int storeID, int groupID, int countryID, int cityID, int locationID, int cuisineID, int timeOut = 20)
+        public async static Task<(bool status, List<StoresClass> data)> GetStores(CollectionView listview, CancellationToken token, bool getAllStores, int storeID, int groupID, int countryID = 0, int cityID = 0, int locationID = 0, int cuisineID = 0, int timeOut = 20)
         {
             try
             {
@@ -143,7 +143,7 @@ namespace SelfOrder.Helpers
         #endregion >--------------- eof Store APIs ---------------<
 
         #region >--------------- Order APIs ---------------<
-        public async static Task<(bool, List<ItemsGroupDto>, List<InventoryItemsClass>, System.Collections.ObjectModel.ObservableCollection<CategoriesClass>)> GetInventoryItems(CollectionView listview, CancellationToken token, StackLayout headerLayout,string redirectedIP, string databaseName, int catalogID)
+        public async static Task<(bool Success, List<ItemsGroupDto> itemsGroupDtos, List<InventoryItemsClass> inventoryItems, System.Collections.ObjectModel.ObservableCollection<CategoriesClass> categories)> GetInventoryItems(CollectionView listview, CancellationToken token, StackLayout headerLayout,string redirectedIP, string databaseName, int catalogID)
         {
             try
             {
@@ -191,7 +191,7 @@ namespace SelfOrder.Helpers
             return (false, null, null, null);
         }
 
-        public async static Task<(bool, List<InventoryExtrasClass>)> GetExtraItems(CancellationToken token, string redirectedIP, string databaseName, int inventoryItemID, int groupID, int catalogID)
+        public async static Task<(bool Success, List<InventoryExtrasClass> ExtrasItems)> GetExtraItems(CancellationToken token, string redirectedIP, string databaseName, int inventoryItemID, int groupID, int catalogID)
         {
             try
             {

@@ -654,6 +654,12 @@ namespace SelfOrder.Resources {
             }
         }
         
+        internal static string Store {
+            get {
+                return ResourceManager.GetString("Store", resourceCulture);
+            }
+        }
+        
         internal static string SuccessfulText {
             get {
                 return ResourceManager.GetString("SuccessfulText", resourceCulture);

@@ -12,7 +12,7 @@ namespace SelfOrder.Helpers.CardHelper
         {
             try
             {
-                var url = "https://accounts.vivapayments.com/connect/token";
+                var url = (Environment.GetEnvironmentVariable("VIVA_ACCOUNTS_URL") ?? "https://accounts.vivapayments.com") + "/connect/token";
 
                 using (var message = new HttpRequestMessage(HttpMethod.Post, url))
                 {
@@ -52,7 +52,7 @@ namespace SelfOrder.Helpers.CardHelper
         {
             try
             {
-                var url = "https://api.vivapayments.com/acquiring/v1/cards/tokens?chargetoken=" + chargeToken;
+                var url = (Environment.GetEnvironmentVariable("VIVA_API_URL") ?? "https://api.vivapayments.com") + "/acquiring/v1/cards/tokens?chargetoken=" + chargeToken;
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
@@ -89,7 +89,7 @@ namespace SelfOrder.Helpers.CardHelper
         {
             try
             {
-                var url = "https://api.vivapayments.com/nativecheckout/v2/chargetokens";
+                var url = (Environment.GetEnvironmentVariable("VIVA_API_URL") ?? "https://api.vivapayments.com") + "/nativecheckout/v2/chargetokens";
 
                 using (var message = new HttpRequestMessage(HttpMethod.Post, url))
                 {
@@ -138,7 +138,7 @@ namespace SelfOrder.Helpers.CardHelper
         {
             try
             {
-                var url = "https://api.vivapayments.com/nativecheckout/v2/chargetokens";
+                var url = (Environment.GetEnvironmentVariable("VIVA_API_URL") ?? "https://api.vivapayments.com") + "/nativecheckout/v2/chargetokens";
 
                 using (var message = new HttpRequestMessage(HttpMethod.Post, url))
                 {
@@ -182,7 +182,7 @@ namespace SelfOrder.Helpers.CardHelper
         {
             try
             {
-                var url = "https://api.vivapayments.com/checkout/v2/orders";
+                var url = (Environment.GetEnvironmentVariable("VIVA_API_URL") ?? "https://api.vivapayments.com") + "/checkout/v2/orders";
 
                 using (var message = new HttpRequestMessage(HttpMethod.Post, url))
                 {
@@ -237,7 +237,7 @@ namespace SelfOrder.Helpers.CardHelper
         {
             try
             {
-                var url = "https://api.vivapayments.com/nativecheckout/v2/transactions";
+                var url = (Environment.GetEnvironmentVariable("VIVA_API_URL") ?? "https://api.vivapayments.com") + "/nativecheckout/v2/transactions";
 
                 using (var message = new HttpRequestMessage(HttpMethod.Post, url))
                 {

@@ -1,6 +1,7 @@
+[assembly: Xamarin.Forms.Dependency(typeof(SelfOrder.Droid.StatusBar))]
+
 namespace SelfOrder.Droid
 {
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.1.0.5")]
 	public partial class Resource
 	{
 		

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace SelfOrder.Tests
+{
+	/// <summary>
+	/// The app as a person uses it: the stand-in servers on this machine, a fresh basket and
+	/// preferences, the start through MainActivity, and the presenter's commands by visible text.
+	/// </summary>
+	static class AppHarness
+	{
+		public static readonly StoreServer.Server Store;
+		public static readonly VivaPayments.Gateway Gateway;
+		static readonly HttpClient http = new HttpClient();
+
+		static AppHarness()
+		{
+			Store = StoreServer.Server.Start(65401);
+			Gateway = VivaPayments.Gateway.Start(65402);
+			Environment.SetEnvironmentVariable("SELFORDER_SERVER", Store.Url.TrimEnd('/'));
+			foreach (var name in new[] { "VIVA_ACCOUNTS_URL", "VIVA_API_URL", "VIVA_CHECKOUT_URL" })
+				Environment.SetEnvironmentVariable(name, Gateway.Url.TrimEnd('/'));
+			Environment.SetEnvironmentVariable("SELFORDER_PREFERENCES", Path.Combine(Path.GetTempPath(), "selforder-test-preferences.json"));
+		}
+
+		/// <summary>Starts the app as the phone does, on fresh server data, basket and preferences, and waits for MainPage2.</summary>
+		public static void Launch()
+		{
+			Post(Store.Url, "standin/reset");
+			File.Delete(Environment.GetEnvironmentVariable("SELFORDER_PREFERENCES"));
+			var db = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "dbSoft.db3");
+			using (var connection = new SQLite.SQLiteConnection(db))
+				foreach (var table in connection.Query<Name>("select name from sqlite_master where type = 'table'"))
+					connection.Execute("delete from " + table.name);
+			Presenter.Errors.Clear();
+			AndroidHost.Program.Launch();
+			Assert.True(Presenter.WaitFor("== MainPage2"), Presenter.Screen);
+		}
+
+		class Name { public string name { get; set; } }
+
+		/// <summary>The number the presenter gave the first tappable or input line that contains the text.</summary>
+		public static string Mark(string text)
+		{
+			var line = Presenter.Screen.Split('\n').FirstOrDefault(l => Regex.IsMatch(l, @"^\s*\[\d+\]") && l.Contains(text));
+			Assert.True(line != null, "no mark for '" + text + "' on\n" + Presenter.Screen);
+			return Regex.Match(line, @"\[(\d+)\]").Groups[1].Value;
+		}
+
+		public static string Tap(string text) => Presenter.Run("tap " + Mark(text));
+
+		public static string Type(string text, string value) => Presenter.Run("type " + Mark(text) + " " + value);
+
+		public static string Answer(string answer = "") => Presenter.Run(("answer " + answer).Trim());
+
+		public static string Back() => Presenter.Run("back");
+
+		public static void WaitFor(string text, double seconds = 10) => Assert.True(Presenter.WaitFor(text, seconds), Presenter.Screen);
+
+		/// <summary>A stand-in server's own endpoint (the store's staff, the gateway's test switch).</summary>
+		public static string Post(string server, string path, string json = "") =>
+			http.PostAsync(server.TrimEnd('/') + "/" + path, new StringContent(json)).Result.Content.ReadAsStringAsync().Result;
+
+		public static string Get(string server, string path) => http.GetStringAsync(server.TrimEnd('/') + "/" + path).Result;
+	}
+}

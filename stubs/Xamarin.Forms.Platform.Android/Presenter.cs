@@ -130,6 +130,7 @@ namespace Xamarin.Forms.Platform.Android
 		static readonly List<(Action<string> act, bool input)> marks = new List<(Action<string>, bool)>();
 		static readonly ConditionalWeakTable<Element, Dictionary<object, Element>> made = new ConditionalWeakTable<Element, Dictionary<object, Element>>();
 		static readonly ConditionalWeakTable<WebView, string[]> web = new ConditionalWeakTable<WebView, string[]>();
+		static readonly ConditionalWeakTable<ItemsView, Scroll> scrolls = new ConditionalWeakTable<ItemsView, Scroll>();
 		static Page shownMain, shownLeaf;
 		static object picker;
 		static string printed;
@@ -207,9 +208,17 @@ namespace Xamarin.Forms.Platform.Android
 
 		internal static void Open(object dialog) => dialogs.Add(dialog);
 
+		// A new activity: the old one's dialogs went with it; its first screen prints.
+		internal static void Start()
+		{
+			dialogs.Clear();
+			Closed = false;
+			printed = null;
+		}
+
 		internal static void Report(Exception e)
 		{
-			while ((e is TargetInvocationException || e is AggregateException) && e.InnerException != null)
+			while ((e is TargetInvocationException || e is AggregateException || e is TypeInitializationException) && e.InnerException != null)
 				e = e.InnerException;
 			lock (Errors)
 				Errors.Add(e);
@@ -516,6 +525,8 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			if (e == null)
 				return;
+			if (e is ItemsView list)
+				scrolls.GetValue(list, x => { x.ScrollToRequested += (_, a) => ScrollTo(x, a); return new Scroll(); });
 			var type = e.GetType();
 			var v = e as VisualElement;
 			if (v != null)
@@ -558,7 +569,7 @@ namespace Xamarin.Forms.Platform.Android
 			{
 				var value = (string)text.GetValue(e);
 				var input = AddMark(t => { text.SetValue(e, t); done.Invoke(e, null); }, true);
-				line = "[" + input + "] \"" + value + "\"" + (string.IsNullOrEmpty(value) && Get(e, "Placeholder") is string hint ? " (" + hint + ")" : "");
+				line = "[" + input + "] \"" + value + "\"" + (string.IsNullOrEmpty(value) && (Get(e, "Placeholder") ?? Get(e, "LabelText")) is string hint ? " (" + hint + ")" : "");
 			}
 			else if (e is Label label)
 				line = label.FormattedText?.ToString() ?? label.Text;
@@ -675,6 +686,8 @@ namespace Xamarin.Forms.Platform.Android
 
 		static void Item(Element owner, DataTemplate template, object item, List<string> lines, MethodInfo tap)
 		{
+			if (owner is ItemsView list && scrolls.TryGetValue(list, out var at) && at.Item != null && Equals(at.Item, item))
+				lines.Add("(scrolled to)");
 			var cache = made.GetOrCreateValue(owner);
 			var key = Tuple.Create(template, item);
 			if (!cache.TryGetValue(key, out var content))
@@ -694,6 +707,42 @@ namespace Xamarin.Forms.Platform.Android
 			var sub = new List<string>();
 			Walk(content, sub, true);
 			Tag(n, sub, lines, item?.ToString());
+		}
+
+		class Scroll { public object Item; public double Offset; public int Center; }
+
+		// The list scrolls to the item as the phone's does (about 100 per row, slowing down; indexes count group headers too), raising Scrolled on the way; the screen marks the item.
+		static void ScrollTo(ItemsView v, ScrollToRequestEventArgs a)
+		{
+			bool grouped = v is GroupableItemsView g && g.IsGrouped, across = (v as StructuredItemsView)?.ItemsLayout is ItemsLayout l && l.Orientation == ItemsLayoutOrientation.Horizontal;
+			int rows = 0, target = -1;
+			foreach (var x in v.ItemsSource ?? new object[0])
+			{
+				rows += grouped ? 1 : 0;
+				foreach (var y in grouped ? (IEnumerable)x : new[] { x })
+				{
+					if (target < 0 && Equals(y, a.Item))
+						target = rows;
+					rows++;
+				}
+			}
+			var s = scrolls.GetValue(v, _ => new Scroll());
+			if (target < 0)
+				return;
+			s.Item = a.Item;
+			double from = s.Offset, to = (target + ((v as StructuredItemsView)?.Header != null ? 1 : 0)) * 100;
+			int start = s.Center;
+			for (int i = 1; i <= 10 && to != from; i++)
+			{
+				int k = i;
+				Loop.PostAfter(TimeSpan.FromMilliseconds(30 * k), () =>
+				{
+					double f = 1 - Math.Pow(1 - k / 10.0, 3), d = from + (to - from) * f - s.Offset;
+					s.Offset += d;
+					s.Center = start + (int)Math.Round((target - start) * f);
+					v.SendScrolled(new ItemsViewScrolledEventArgs { VerticalOffset = across ? 0 : s.Offset, VerticalDelta = across ? 0 : d, HorizontalOffset = across ? s.Offset : 0, HorizontalDelta = across ? d : 0, FirstVisibleItemIndex = s.Center, CenterItemIndex = s.Center, LastVisibleItemIndex = s.Center });
+				});
+			}
 		}
 
 		// A visible WebView loads its address, raising Navigating for each address of the redirect chain.

@@ -27,6 +27,7 @@ namespace Xamarin.Forms.Platform.Android
 		/// <summary>Shows the app: the presenter draws its MainPage from now on.</summary>
 		protected void LoadApplication(Application application)
 		{
+			Presenter.Start();
 			Application.Current = application;
 			application.SendStart();
 		}

@@ -20,12 +20,21 @@ namespace SelfOrder.Tests
 
 		static AppHarness()
 		{
-			Store = StoreServer.Server.Start(65401);
-			Gateway = VivaPayments.Gateway.Start(65402);
+			Store = StoreServer.Server.Start(FreePort());
+			Gateway = VivaPayments.Gateway.Start(FreePort());
 			Environment.SetEnvironmentVariable("SELFORDER_SERVER", Store.Url.TrimEnd('/'));
 			foreach (var name in new[] { "VIVA_ACCOUNTS_URL", "VIVA_API_URL", "VIVA_CHECKOUT_URL" })
 				Environment.SetEnvironmentVariable(name, Gateway.Url.TrimEnd('/'));
 			Environment.SetEnvironmentVariable("SELFORDER_PREFERENCES", Path.Combine(Path.GetTempPath(), "selforder-test-preferences.json"));
+		}
+
+		static int FreePort()
+		{
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		/// <summary>Starts the app as the phone does, on fresh server data, basket and preferences, and waits for MainPage2.</summary>

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -10,10 +12,20 @@ namespace SelfOrder.Tests
 		[Fact]
 		public void StartShowsMainPage2AfterTheSplash()
 		{
-			Presenter.Errors.Clear(); Presenter.Out = new System.IO.StreamWriter("/tmp/scratch/testout.txt") { AutoFlush = true };
-			AndroidHost.Program.Launch();
-			Assert.StartsWith("== StartingPage ==", Presenter.Run("show"));
-			Assert.True(Presenter.WaitFor("== MainPage2"), Presenter.Screen);
+			var screens = new StringWriter();
+			Presenter.Errors.Clear();
+			Presenter.Out = screens;
+			try
+			{
+				AndroidHost.Program.Launch();
+				Assert.True(Presenter.WaitFor("== MainPage2"), Presenter.Screen);
+			}
+			finally
+			{
+				Presenter.Out = Console.Out;
+			}
+			var shown = screens.ToString();
+			Assert.InRange(shown.IndexOf("== StartingPage =="), 0, shown.IndexOf("== MainPage2"));
 			Assert.Contains("[1] Νέα Παραγγελία", Presenter.Screen);
 			Assert.Empty(Presenter.Errors);
 		}

@@ -95,7 +95,7 @@ namespace SelfOrder
                 // -1 is passed as the hour here, while the selection handler passes the real
                 // selected hour.
                 timePicker.ItemsSource = new DateTimeHelper().GetHours(mScheduleItems.Where(x => x.DayOfWeek == dayOfTheWeek).ToList(), -1);
-            });
+            }, datePicker);
             RunInEachAppearing();
         }
 
@@ -109,6 +109,9 @@ namespace SelfOrder
             if (isAlreadyRun == false)
             {
                 isAlreadyRun = true;
+                var schedules = await WebApiHelper.GetSchedules(source.Token, storeInfo.StoreID);
+                if (schedules.Item1)
+                    mScheduleItems = schedules.Item2;
             }
             else
             {
@@ -443,6 +446,13 @@ namespace SelfOrder
             if (drawerView.IsDrawerOpened)
             {
                 drawerView.IsDrawerOpened = false;
+                return true;
+            }
+
+            // Back while the card checkout is shown cancels it and stays on the basket.
+            if (webView.IsVisible)
+            {
+                CancelLoadingEvent();
                 return true;
             }
 

@@ -178,7 +178,7 @@ namespace StoreServer
             return extras;
         }
 
-        /// <summary>Checks the Basic password as the back end does (decrypted with the app's passphrase), then keeps the order pending.</summary>
+        /// <summary>Checks the Basic password as the back end does (decrypted with the app's passphrase), refuses a closed store's order, then keeps the order pending.</summary>
         object PostOrder(HttpListenerRequest req, ref int status)
         {
             var auth = req.Headers["Authorization"] ?? "";
@@ -193,6 +193,11 @@ namespace StoreServer
             {
                 status = 400;
                 return "no order lines";
+            }
+            if (!(bool)Store((int)lines[0]["StoreID"])["Status"])
+            {
+                status = 409;
+                return "store closed";
             }
             var order = new JObject
             {

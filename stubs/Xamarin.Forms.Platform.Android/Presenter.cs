@@ -296,13 +296,7 @@ namespace Xamarin.Forms.Platform.Android
 				Answer("");
 				return;
 			}
-			var popup = TopPopup(out var navigation);
-			if (popup != null)
-			{
-				if (!popup.SendBackButtonPressed())
-					navigation.GetType().GetMethod("PopAsync").Invoke(navigation, new object[] { true });
-				return;
-			}
+			// MainActivity hands back to no popup, so it reaches the page under an open popup, as on the phone.
 			var main = Application.Current?.MainPage;
 			var modal = main?.Navigation.ModalStack;
 			if (main == null || (modal.Count > 0 ? modal[modal.Count - 1] : main).SendBackButtonPressed())
@@ -520,6 +514,9 @@ namespace Xamarin.Forms.Platform.Android
 			return Get(e, "Content") is Element content ? new[] { content } : new Element[0];
 		}
 
+		// A disabled layout takes its children's touches on Android (the renderer intercepts them).
+		static bool Enabled(Element e) => e == null || (!(e is VisualElement v) || v.IsEnabled) && Enabled(e.Parent);
+
 		// Lines for the element and what it holds; hidden parts are walked too (pickers, dates) but not shown.
 		static void Walk(Element e, List<string> lines, bool shown)
 		{
@@ -559,7 +556,7 @@ namespace Xamarin.Forms.Platform.Android
 						Walk(child, lines, false);
 				return;
 			}
-			var tap = v != null && v.IsEnabled ? TapAction(v) : null;
+			var tap = v != null && Enabled(v) ? TapAction(v) : null;
 			int n = tap != null ? AddMark(tap) : 0;
 			var own = new List<string>();
 			string line = null;
@@ -681,6 +678,8 @@ namespace Xamarin.Forms.Platform.Android
 				foreach (var x in (IEnumerable)item)
 					Item(e, template, x, lines, tap);
 			}
+			if (((e as StructuredItemsView)?.Footer ?? (e as ListView)?.Footer) is View footer)
+				Walk(footer, lines, true);
 			return true;
 		}
 
@@ -726,8 +725,7 @@ namespace Xamarin.Forms.Platform.Android
 					rows++;
 				}
 			}
-			var s = scrolls.GetValue(v, _ => new Scroll());
-			if (target < 0)
+			if (target < 0 || !scrolls.TryGetValue(v, out var s))
 				return;
 			s.Item = a.Item;
 			double from = s.Offset, to = (target + ((v as StructuredItemsView)?.Header != null ? 1 : 0)) * 100;

@@ -48,6 +48,7 @@ namespace SelfOrder.Tests
 					connection.Execute("delete from " + table.name);
 			Presenter.Errors.Clear();
 			AndroidHost.Program.Launch();
+			Presenter.Run("show"); // the new app's screen, not the last test's
 			Assert.True(Presenter.WaitFor("== MainPage2"), Presenter.Screen);
 		}
 

@@ -12,13 +12,14 @@ namespace SelfOrder.Tests
 		[Fact]
 		public void StartShowsMainPage2AfterTheSplash()
 		{
+			_ = AppHarness.Store; // the stand-in servers and the settings that point the app at them
 			var screens = new StringWriter();
 			Presenter.Errors.Clear();
 			Presenter.Out = screens;
 			try
 			{
 				AndroidHost.Program.Launch();
-				Assert.True(Presenter.WaitFor("== MainPage2"), Presenter.Screen);
+				Assert.True(System.Threading.SpinWait.SpinUntil(() => screens.ToString().Contains("== MainPage2"), 10000), Presenter.Screen);
 			}
 			finally
 			{

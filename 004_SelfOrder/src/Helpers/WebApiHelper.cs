@@ -140,6 +140,28 @@ namespace SelfOrder.Helpers
             catch { }
             return (false, null);
         }
+
+        public async static Task<(bool, List<ScheduleClass>)> GetSchedules(CancellationToken token, int storeID)
+        {
+            try
+            {
+                //ENDPOINT: "/api/Schedules/storeID"
+                var url = serverIP + "/api/Schedules/" + storeID;
+
+                using (var message = new HttpRequestMessage(HttpMethod.Get, url))
+                {
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token))
+                    {
+                        if (responseMessage.IsSuccessStatusCode)
+                        {
+                            return (true, JsonConvert.DeserializeObject<List<ScheduleClass>>(await responseMessage.Content.ReadAsStringAsync()));
+                        }
+                    }
+                }
+            }
+            catch { }
+            return (false, null);
+        }
         #endregion >--------------- eof Store APIs ---------------<
 
         #region >--------------- Order APIs ---------------<

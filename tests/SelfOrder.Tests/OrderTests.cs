@@ -167,13 +167,31 @@ namespace SelfOrder.Tests
 			Assert.Empty(Presenter.Errors);
 		}
 
-		// Today can be picked only when the date rules admit it (take-away, not Sunday, not 21-31 December).
+		// Today can be picked only when the date rules admit it (take-away, not Sunday, not 21-31 December):
+		// on a Sunday here the test moves to a time zone where today is Saturday or Monday.
 		[Fact]
 		public void ASlotLessThanTwoHoursAheadIsRefused()
 		{
-			var now = DateTime.Now;
-			if (now.DayOfWeek == DayOfWeek.Sunday || now.Month == 12 && now.Day >= 21)
-				return;
+			var zone = Environment.GetEnvironmentVariable("TZ");
+			try
+			{
+				foreach (var other in new[] { "Pacific/Kiritimati", "Pacific/Pago_Pago" })
+					if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
+						SetZone(other);
+				if (!(DateTime.Now.Month == 12 && DateTime.Now.Day >= 21))
+					TwoHourRule(DateTime.Now);
+			}
+			finally { SetZone(zone); }
+		}
+
+		static void SetZone(string zone)
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
+
+		static void TwoHourRule(DateTime now)
+		{
 			Launch();
 			// Today open all day, so the current hour is in the picker.
 			Post(Store.Url, "standin/stores/30", "{\"Schedules\":[{\"DayOfWeek\":" + (int)now.DayOfWeek + ",\"OpeningTime\":\"00:00:00\",\"ClosingTime\":\"23:59:00\"}]}");

@@ -42,8 +42,7 @@ namespace SelfOrder.Tests
 		{
 			Post(Store.Url, "standin/reset");
 			File.Delete(Environment.GetEnvironmentVariable("SELFORDER_PREFERENCES"));
-			var db = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "dbSoft.db3");
-			using (var connection = new SQLite.SQLiteConnection(db))
+			using (var connection = Database())
 				foreach (var table in connection.Query<Name>("select name from sqlite_master where type = 'table'"))
 					connection.Execute("delete from " + table.name);
 			Presenter.Errors.Clear();
@@ -53,6 +52,10 @@ namespace SelfOrder.Tests
 		}
 
 		class Name { public string name { get; set; } }
+
+		/// <summary>The app's basket database (DatabaseHelper's file), to read what the app stored.</summary>
+		public static SQLite.SQLiteConnection Database() =>
+			new SQLite.SQLiteConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "dbSoft.db3"), true);
 
 		/// <summary>The number the presenter gave the first tappable or input line that contains the text.</summary>
 		public static string Mark(string text)

@@ -55,7 +55,7 @@ namespace SelfOrder.Tests
 
 		static List<OrderClass> Rows()
 		{
-			using (var c = new SQLite.SQLiteConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "dbSoft.db3"), true))
+			using (var c = Database())
 				return c.Table<OrderClass>().ToList();
 		}
 

@@ -15,12 +15,10 @@ namespace SelfOrder.Tests
 	{
 		const string Message = "Δωρεάν αναψυκτικό για παραγγελίες άνω των 20€!";
 
-		static SQLite.SQLiteConnection Db() => new SQLite.SQLiteConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "dbSoft.db3"), true);
-
 		// Lines already in the basket (a recent order).
 		static void Basket(params int[] quantities)
 		{
-			using (var db = Db())
+			using (var db = Database())
 				foreach (var q in quantities)
 					db.Insert(new OrderClass { InventoryItemID = 401, Name = "Coca-Cola 330ml", Quantity = q, Price = 1.5m });
 		}
@@ -112,7 +110,7 @@ namespace SelfOrder.Tests
 			var s = Answer("Άκυρο");
 			Assert.Contains("[1] Πίτα γύρος χοιρινός", s);
 			Assert.DoesNotContain("imgShopping", s);
-			using (var db = Db())
+			using (var db = Database())
 				Assert.Equal(0, db.Table<OrderClass>().Count());
 			Assert.Empty(Presenter.Errors);
 		}

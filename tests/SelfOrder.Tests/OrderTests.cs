@@ -15,7 +15,7 @@ namespace SelfOrder.Tests
 
 		static int Lines()
 		{
-			using (var db = new SQLite.SQLiteConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "dbSoft.db3")))
+			using (var db = Database())
 				return db.ExecuteScalar<int>("select count(*) from OrderClass");
 		}
 

@@ -41,6 +41,9 @@ namespace VivaPayments
             }
         }
 
+        /// <summary>Approves the next checkout; every other one is declined. Only tests call this.</summary>
+        public void ApproveNextCheckout() { lock (this) approveNext = true; }
+
         public void Stop() => listener.Close();
         public void Dispose() => Stop();
 
@@ -104,14 +107,11 @@ namespace VivaPayments
                     // Declined (10051, insufficient funds) unless a test approved this payment first.
                     var eventId = approveNext ? "0" : "10051";
                     approveNext = false;
-                    Console.WriteLine("Checkout " + code + " for " + orders[code] + " cents: " + (eventId == "0" ? "approved" : "declined (curl -d '' " + Url + "/standin/approve to approve the next one)"));
+                    Console.WriteLine("Checkout " + code + " for " + orders[code] + " cents: " + (eventId == "0" ? "approved" : "declined"));
                     res.Redirect(Url + "/web/checkout/result?t=" + Guid.NewGuid() + "&s=" + code + "&eventId=" + eventId);
                     return "";
                 case "GET /web/checkout/result":
                     return "<html><body>" + (req.QueryString["eventId"] == "0" ? "Approved" : "Declined") + "</body></html>";
-                case "POST /standin/approve":
-                    approveNext = true;
-                    return "approved next checkout";
             }
             res.StatusCode = 404;
             return "no such endpoint";

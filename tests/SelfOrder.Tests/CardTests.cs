@@ -14,7 +14,7 @@ namespace SelfOrder.Tests
 		[Fact]
 		public void ApprovedCheckoutSendsTheOrderWithTheTransactionId()
 		{
-			Post(Gateway.Url, "standin/approve");
+			Gateway.ApproveNextCheckout();
 			Basket();
 			Send();
 			WaitFor("== PendingPage");

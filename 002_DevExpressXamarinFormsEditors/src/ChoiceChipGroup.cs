@@ -39,11 +39,16 @@ namespace DevExpress.XamarinForms.Editors {
 		}
 		/// <summary>
 		/// Selection is cleared before the base rebuilds chips, so no chip from the old source
-		/// stays selected; any pending selection is applied only after the new chips exist.
+		/// stays selected; any pending selection, which the clearing would drop, is kept aside and
+		/// applied only after the new chips exist.
 		/// </summary>
 		protected override void OnItemsSourceChanged(IEnumerable newSource) {
+			object pendingItem = pendingSelectedItem;
+			Chip pendingChip = pendingSelectedChip;
 			SelectedChip = null;
 			SelectedItem = null;
+			pendingSelectedItem = pendingItem;
+			pendingSelectedChip = pendingChip;
 			base.OnItemsSourceChanged(newSource);
 			if(ItemsSource == null)
 				return;
@@ -96,9 +101,8 @@ namespace DevExpress.XamarinForms.Editors {
 				pendingSelectedItem = null;
 				return true;
 			}
-			// First throws when no chip has this item as its BindingContext, so the item must be
-			// one of the generated chips' data.
-			Chip foundChip = Chips.First(it => it.BindingContext == SelectedItem);
+			// No chip has the item yet when it is set before ItemsSource; then foundChip is null.
+			Chip foundChip = Chips.FirstOrDefault(it => it.BindingContext == SelectedItem);
 			// Without an ItemsSource the selection is only remembered and false is returned, so no
 			// SelectionChanged is raised until data is applied.
 			if(ItemsSource == null) {

@@ -54,11 +54,10 @@ namespace DevExpress.XamarinForms.Editors {
 					changed = true;
 				}
 			}
-			// Drops chips that are no longer in the group; the index loop below then finds none,
-			// so the matching items are removed only by the first loop.
-			selectedChips.RemoveAll(chip => !Chips.Contains(chip));
+			// Drops chips that are no longer in the group with their items, from the last index
+			// down, so each removal leaves the indices still to remove in place.
 			List<int> indeciesToRemove = new List<int>();
-			for(int i = 0; i < selectedChips.Count; i++)
+			for(int i = selectedChips.Count - 1; i >= 0; i--)
 				if(!Chips.Contains(selectedChips[i]))
 					indeciesToRemove.Add(i);
 			indeciesToRemove.ForEach(it => {

@@ -185,11 +185,12 @@ namespace DevExpress.XamarinForms.Editors {
 
         #region public protected methods
         /// <summary>
-        /// Each editor property is pushed to InnerEditor. Those cases return without calling base,
-        /// so the base never sees these names. Font, color and border values go through the theme
-        /// style's Actual* values, so an unset property falls back to the theme.
+        /// Every name is passed to base first; each editor property is then pushed to InnerEditor.
+        /// Font, color and border values go through the theme style's Actual* values, so an unset
+        /// property falls back to the theme.
         /// </summary>
         protected override void OnPropertyChanged([CallerMemberName]string propertyName = null) {
+            base.OnPropertyChanged(propertyName);
             switch(propertyName) {
                 case nameof(EditorPlaceholderText):
                     if(InnerEditor == null) return;
@@ -225,9 +226,6 @@ namespace DevExpress.XamarinForms.Editors {
                     // editor never changes its border width.
                     InnerEditor.BorderThickness = defaultThemeStyle.ActualEditorBorderThickness;
                     InnerEditor.FocusedBorderThickness = defaultThemeStyle.ActualEditorBorderThickness;
-                    break;
-                default:
-                    base.OnPropertyChanged(propertyName);
                     break;
             }
         }

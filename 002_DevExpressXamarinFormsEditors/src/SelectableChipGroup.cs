@@ -190,8 +190,8 @@ namespace DevExpress.XamarinForms.Editors {
         }
         /// <summary>
         /// A chip is selected only when the named member exists and holds a bool true. An empty
-        /// member name or a failed lookup gives false. A value of another type also gives false: an
-        /// int 1 or the string "true" fails the bool unboxing and is caught.
+        /// member name, a failed lookup or a null value gives false. A value of another type also
+        /// gives false: an int 1 or the string "true" fails the bool unboxing and is caught.
         /// </summary>
         protected override void UpdateChipDataProperties(object item, Chip chip) {
             base.UpdateChipDataProperties(item, chip);
@@ -201,7 +201,7 @@ namespace DevExpress.XamarinForms.Editors {
                 value = false;
             }
             try {
-                chip.IsSelected = (bool)value;
+                chip.IsSelected = (bool)(value ?? false);
             } catch(InvalidCastException) {
                 chip.IsSelected = false;
             }
@@ -223,10 +223,11 @@ namespace DevExpress.XamarinForms.Editors {
         }
 
         /// <summary>
-        /// Each selected-color property restyles all existing chips. These names are not passed to
-        /// base; any other name is.
+        /// Every name is passed to base first; each selected-color property then restyles all
+        /// existing chips.
         /// </summary>
         protected override void OnPropertyChanged([CallerMemberName]string propertyName = null) {
+            base.OnPropertyChanged(propertyName);
             switch(propertyName) {
                 case nameof(ChipSelectedBackgroundColor):
                     UpdateItemsSelectedBackgroundColor();
@@ -257,9 +258,6 @@ namespace DevExpress.XamarinForms.Editors {
                     break;
                 case nameof(ChipSelectedDisabledRemoveIconColor):
                     UpdateChipSelectedDisabledRemoveIconColor();
-                    break;
-                default:
-                    base.OnPropertyChanged(propertyName);
                     break;
             }
         }

@@ -19,6 +19,16 @@ namespace SelfOrder.Tests
 			public override string ToString() => Name;
 		}
 
+		class Maybe
+		{
+			public bool? IsSelected { get; set; }
+		}
+
+		class Filter : FilterChipGroup
+		{
+			public bool Update() => UpdateSelectedItems();
+		}
+
 		// "Name*" is an item whose IsSelected starts true.
 		static Item[] Items(params string[] names)
 			=> names.Select(n => new Item { Name = n.TrimEnd('*'), IsSelected = n.EndsWith("*") }).ToArray();
@@ -50,6 +60,14 @@ namespace SelfOrder.Tests
 
 			group.SelectedItem = items[0];
 			Assert.Same(group.Chips[0], group.SelectedChip);
+
+			// A selection made before the items waits for their chips; a member holding null reads as unselected.
+			group = new ChoiceChipGroup { SelectedItem = items[2] };
+			group.ItemsSource = items;
+			Assert.Same(items[2], group.SelectedItem);
+			Assert.Same(group.Chips[2], group.SelectedChip);
+			group = new ChoiceChipGroup { IsSelectedMember = "IsSelected", ItemsSource = new[] { new Maybe() } };
+			Assert.False(group.Chips[0].IsSelected);
 		}
 
 		[Fact]
@@ -72,6 +90,13 @@ namespace SelfOrder.Tests
 			group.ItemsSource = Items("Tomato");
 			Assert.Empty(group.SelectedItems);
 			Assert.Equal(1, changed);
+
+			// Chips cleared without a removal report leave the selection together with their items.
+			var filter = new Filter { IsSelectedMember = "IsSelected", ItemsSource = Items("Cheese*", "Bacon", "Onion*") };
+			filter.Chips.Clear();
+			Assert.True(filter.Update());
+			Assert.Empty(filter.SelectedChips);
+			Assert.Empty(filter.SelectedItems);
 		}
 
 		[Fact]
@@ -80,8 +105,11 @@ namespace SelfOrder.Tests
 			var words = new ObservableCollection<string> { "Tea" };
 			var group = new InputChipGroup { ItemsSource = words };
 			var editor = group.Children.OfType<TextEdit>().Single();
+			var changed = new List<string>();
+			group.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 			editor.Text = "Cof";
 			Assert.Equal("Cof", group.EditorText);
+			Assert.Contains(nameof(group.EditorText), changed);
 			group.EditorText = "Coffee";
 			Assert.Equal("Coffee", editor.Text);
 
@@ -104,8 +132,11 @@ namespace SelfOrder.Tests
 		{
 			var group = new FilterChipGroup { ItemsSource = Items("A", "B") };
 			Assert.All(group.Chips, c => Assert.Equal(group.DefaultThemeStyle.ActualChipSelectedTextColor, c.SelectedTextColor));
+			var changed = new List<string>();
+			group.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 			group.ChipSelectedBackgroundColor = Color.Red;
 			Assert.All(group.Chips, c => Assert.Equal(Color.Red, c.SelectedBackgroundColor));
+			Assert.Contains(nameof(group.ChipSelectedBackgroundColor), changed);
 			group.ItemsSource = Items("C");
 			Assert.Equal(Color.Red, group.Chips[0].SelectedBackgroundColor);
 		}

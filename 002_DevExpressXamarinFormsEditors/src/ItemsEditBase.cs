@@ -6,7 +6,7 @@ using DevExpress.XamarinForms.CollectionView;
 using Xamarin.Forms;
 
 namespace DevExpress.XamarinForms.Editors {
-	public enum FilterMode { StartsWith, Contains, EndsWith }
+	public enum FilterMode { StartsWith, Contains, EndsWith, Custom }
 	public enum CheckBoxPosition { Left, Right, Top, Bottom }
 	public enum IconType { DropDownIcon, DropUpIcon }
 	public class IconPropertyChangedArgs : EventArgs {

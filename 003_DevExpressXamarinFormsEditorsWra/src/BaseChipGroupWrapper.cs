@@ -174,9 +174,9 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
 		}
 
 		void OnChipsReset(object sender, EventArgs e) {
-			// A reset does not prune the renderer cache, so renderers of the old chips stay until
-			// a later removal or replacement.
 			ViewChanged?.Invoke(this, EventArgs.Empty);
+			// After a reset, as after a removal, the renderers of the old chips are disposed.
+			RemoveUnusedRenderers();
 		}
 
 		void OnChipRemoved(object sender, InternalChipChangedEventArgs e) {
@@ -199,9 +199,8 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
 		}
 
 		public virtual global::Android.Views.View GetViewByIndex(int index) {
-			// The index is passed straight into Chips, so it must be in range. A null entry there
-			// would fail as a dictionary key.
-			var chip = ChipGroup.Chips[index];
+			// The index counts the chips without null entries, as ItemCount does, and must be in range.
+			var chip = ChipGroup.Chips.Where((it) => it != null).ElementAt(index);
 			if(!chipRenderers.TryGetValue(chip, out var renderer)) {
 				renderer = GetRendererForChip(chip);
 				chipRenderers.Add(chip, renderer);

@@ -205,8 +205,8 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
         /// </summary>
         void PerformFiltering(ICharSequence constraint) {
             if(this.Element.CollectionWrapper.Collection != null) {
-                // FilterExpression is rebuilt on every FilterMode, FilterComparisonType or item
-                // template change, so this always filters with the current settings.
+                // FilterExpression is rebuilt on every FilterMode, FilterComparisonType, item
+                // formatter or item template change, so this always filters with the current settings.
                 IList<object> filteredResults = ItemSourceAdapter.ItemsSourceFilter.PerformFiltering(Element.CollectionWrapper, constraint, FilterExpression);
                 Element.UpdateVisualData(filteredResults);
             }
@@ -314,8 +314,10 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
             Control.InputType = Element.Keyboard.ToInputType();
         }
         void OnElementItemFormatterChanged(object sender, EventArgs e) {
-            // The native control reformats its current item with the new formatter before the
-            // element's display text is synced from it.
+            // The native control and the filter take the new formatter, the native control
+            // reformats its current item with it, and the element's display text is synced from it.
+            Control.Formatter = new ItemFormatterWrapper(Element.ItemFormatter);
+            UpdateFilterExpression();
             Control.RefreshDisplayText();
             SetDisplayTextFromNative();
         }
@@ -488,9 +490,11 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
                     var text = formatter.Format(item);
                     return text.Contains(constraint, comparisonType);
                 };
+            case FilterMode.Custom:
+                return customFilter;
             default:
-                // Any FilterMode other than StartsWith, EndsWith and Contains is rejected here,
-                // when the expression is built, rather than later during filtering.
+                // Any other FilterMode is rejected here, when the expression is built, rather
+                // than later during filtering.
                 throw new System.ComponentModel.InvalidEnumArgumentException("The specified FilterMode is not supported");
             }
         }

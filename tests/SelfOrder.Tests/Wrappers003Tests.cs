@@ -77,8 +77,10 @@ namespace SelfOrder.Tests
 			items[0] = "Veal";
 			Assert.Equal(IntPtr.Zero, pork.Handle);
 			Assert.Equal("Veal", ((Chip)((IVisualElementRenderer)native.GetChildAt(0)).Element).Text);
+			var veal = native.GetChildAt(0);
 			items.Clear();
 			Assert.Equal(0, native.ChildCount);
+			Assert.Equal(IntPtr.Zero, veal.Handle);
 		}
 
 		[Fact]
@@ -122,6 +124,11 @@ namespace SelfOrder.Tests
 			Assert.Equal(("1 x Salad", "1 x Salad"), (native.Text, combo.DisplayText));
 			combo.SelectedItem = null;
 			Assert.Equal("", native.Text);
+			// The new formatter reaches the native editor and the filter too.
+			Assert.Equal("1 x Gyros", native.Formatter.Format(new CSObjectWrapper(items[1])));
+			combo.IsFilterEnabled = true;
+			native.SendText("1 x S");
+			Assert.Equal("Souvlaki,Salad", Shown(combo));
 		}
 
 		[Fact]
@@ -162,6 +169,17 @@ namespace SelfOrder.Tests
 
 			combo.IsFilterEnabled = false;
 			Assert.Equal(((string)null, "Souvlaki,Gyros,Salad", false), (combo.SearchText, Shown(combo), native.FilterEnabled));
+		}
+
+		[Fact]
+		public void CustomFilterModeKeepsTheItemsTheFilterItemEventAccepts()
+		{
+			var (combo, native) = Combo("Souvlaki", "Gyros", "Salad");
+			combo.FilterItem += (s, e) => e.Accept = ((Dish)e.Item).Name.Length == int.Parse(e.Text);
+			combo.FilterMode = FilterMode.Custom;
+			combo.IsFilterEnabled = true;
+			native.SendText("5");
+			Assert.Equal("Gyros,Salad", Shown(combo));
 		}
 
 		[Fact]

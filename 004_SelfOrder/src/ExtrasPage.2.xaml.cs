@@ -132,6 +132,7 @@ namespace SelfOrder
             }
             catch (Exception ex)
             {
+                eventIsRaised = false;
                 await DisplayAlert(AppResources.Warning, ex.Message.ToString(), AppResources.OK);
             }
         }
@@ -327,8 +328,8 @@ namespace SelfOrder
                     await PopupNavigation.Instance.PushAsync(new LoadingDialog());
                     using (var imageStream = new MemoryStream())
                     {
-                        var stream = selectedImageFile.GetStream();
-                        stream.CopyTo(imageStream);
+                        using (var stream = selectedImageFile.GetStream())
+                            stream.CopyTo(imageStream);
                         imageAsByte = imageStream.ToArray();
                     }
                     // Only the file name, the part after the last '/', is shown as the group's
@@ -341,6 +342,8 @@ namespace SelfOrder
             }
             catch
             {
+                if (PopupNavigation.Instance.PopupStack.Any(x => x is LoadingDialog))
+                    await PopupNavigation.Instance.PopAsync();
                 await DisplayAlert(AppResources.Warning, AppResources.DeviceHaveNotRights, AppResources.OK);
             }
             IsEnabled = true;
@@ -515,7 +518,11 @@ namespace SelfOrder
                 drawerView.IsDrawerOpened = true;
                 eventIsRaised = false;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                eventIsRaised = false;
+                await DisplayAlert(AppResources.Warning, ex.Message, AppResources.OK);
+            }
         }
 
         void CancelButton_Event(VisualElement sender, TouchCompletedEventArgs args)

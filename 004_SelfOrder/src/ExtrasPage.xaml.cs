@@ -258,9 +258,9 @@ namespace SelfOrder
         void ChangeDefaultPrice(int comparingDefaultPrice, int comparingDefaultDisableByCatalog)
         {
 
-            // Only a positive index triggers the switch to another price column. Index 0 passed
-            // here is ignored, even though the switch has a case for it.
-            if (comparingDefaultPrice > 0)
+            // A positive index switches to another price column. Every choice outside a group that
+            // switches columns carries 0 too, so 0 goes back to the first column only from such a group.
+            if (comparingDefaultPrice > 0 || SelectedGroupSwitches(x => x.DefaultPrice))
             {
                 if (defaultPrice != comparingDefaultPrice)
                 {
@@ -296,7 +296,7 @@ namespace SelfOrder
                 }
             }
 
-            if (comparingDefaultDisableByCatalog > 0)
+            if (comparingDefaultDisableByCatalog > 0 || SelectedGroupSwitches(x => x.DefaultDisabledByCatalog))
             {
                 if (defaultDisabledByCatalog != comparingDefaultDisableByCatalog)
                 {
@@ -351,6 +351,11 @@ namespace SelfOrder
 
 
         }
+        // True when a choice of the saved group sets the given index, so its other choices set index 0.
+        bool SelectedGroupSwitches(Func<InventoryExtrasClass, int> index)
+        {
+            return extrasSelectedGroup != null && extrasOriginalList.Any(x => x.MainGroupItemID == extrasSelectedGroup.MainGroupItemID && index(x) > 0);
+        }
         void SumPriceLabel()
         {
             // Only extras whose state differs from the default are charged: an extra that was
@@ -374,10 +379,9 @@ namespace SelfOrder
             {
                 step = minimumQuantity;
             }
-            // The check is done before adding, so the quantity can overshoot the maximum by less
-            // than one step. For example, with max 1.0 and step 0.3, 0.9 becomes 1.2. With no
-            // maximum set, the limit is 100.
-            if (lblQuantityValue < max)
+            // A step that would pass the maximum is not taken. For example, with max 1.0 and step
+            // 0.3, 0.9 stays 0.9. With no maximum set, the limit is 100.
+            if (lblQuantityValue + step <= max)
             {
                 lblQuantity.Text = string.Format(quantityFormat, lblQuantityValue + step);
                 SumPriceLabel();
@@ -390,9 +394,9 @@ namespace SelfOrder
         {
             decimal lblQuantityValue = Convert.ToDecimal(lblQuantity.Text.Replace(".", "."));
             decimal step = quantityStep > 0 ? quantityStep : 1m;
-            decimal min = minimumQuantity > 0 ? minimumQuantity : 1;
-            // The minimum defaults to 1 when none is set. A quantity that started at zero cannot
-            // be decreased.
+            decimal min = minimumQuantity > 0 ? minimumQuantity : Math.Min(1, step);
+            // The minimum defaults to 1 when none is set, or to a smaller step, the least that
+            // plus reaches from zero. A quantity that started at zero cannot be decreased.
             if (lblQuantityValue > min)
             {
                 lblQuantity.Text = string.Format(quantityFormat, lblQuantityValue - step);

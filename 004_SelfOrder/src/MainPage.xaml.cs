@@ -145,7 +145,7 @@ namespace SelfOrder
                             if (answer2)
                             {
                                 string action = await DisplayActionSheet(SelfOrder.Resources.AppResources.CatalogSelection, SelfOrder.Resources.AppResources.Cancel, null, list2.Select(x => x.CatalogName).ToArray());
-                                if (action == "Άκυρο" || string.IsNullOrWhiteSpace(action))
+                                if (action == SelfOrder.Resources.AppResources.Cancel || string.IsNullOrWhiteSpace(action))
                                     return;
                                 else
                                 {

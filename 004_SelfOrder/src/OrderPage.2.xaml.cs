@@ -134,7 +134,7 @@ namespace SelfOrder
 				info.Location,
 				info.Comments,
 				guid,
-				paymentMethod,
+				0,
 				date + time,
 				documentType,
 				paymentMethod,

@@ -384,16 +384,15 @@ namespace SelfOrder
 
         /// <summary>
         /// The subtotal uses Price and the total uses DiscountPrice. The send button switches to a
-        /// remaining-amount hint only while it currently reads SendOrder, so the out-of-bounds text
-        /// is never overwritten. Example: minimum 10, total 7.50 gives "…2.50€".
+        /// remaining-amount hint only while it reads SendOrder or an earlier hint, so the
+        /// out-of-bounds text is never overwritten. Example: minimum 10, total 7.50 gives "…2.50€".
         /// </summary>
         void CalculateTotal()
         {
             var sumTotalOriginal = orderItems.Sum(c => c.Quantity * c.Price);
             var sumTotal = orderItems.Sum(c => c.Quantity * c.DiscountPrice);
-            // Once the button shows the remaining amount, it no longer equals SendOrder, so this
-            // check does not pass again until RunInEachAppearing resets the text.
-            if (btnSendOrder.Text == SelfOrder.Resources.AppResources.SendOrder)
+            // A remaining amount shown before is worked out again from the new total.
+            if (btnSendOrder.Text == SelfOrder.Resources.AppResources.SendOrder || btnSendOrder.Text.StartsWith(SelfOrder.Resources.AppResources.RemainingAmount))
             {
                 btnSendOrder.Text = sumTotal < storeInfo.MinimumOrder ? SelfOrder.Resources.AppResources.RemainingAmount + string.Format("{0:0.00}", storeInfo.MinimumOrder - sumTotal) + "€" : SelfOrder.Resources.AppResources.SendOrder;
             }
@@ -430,6 +429,7 @@ namespace SelfOrder
             else if (drawerView.IsDrawerOpened)
             {
                 drawerView.IsDrawerOpened = false;
+                isBusy = false;
             }
             else
             {
@@ -485,9 +485,8 @@ namespace SelfOrder
                 else
                 {
                     CancelLoadingEvent();
-                    // eventId can be null when the query has no such key, so ToString here would
-                    // throw in that case.
-                    var error = SelfOrder.Models.CardModels.ErrorMessageClass.ErrorMessageByEventID(eventId.ToString());
+                    // eventId is null when the query has no such key, which maps to the unknown error.
+                    var error = SelfOrder.Models.CardModels.ErrorMessageClass.ErrorMessageByEventID(eventId);
                     await DisplayAlert(SelfOrder.Resources.AppResources.Warning, error, SelfOrder.Resources.AppResources.OK);
                 }
             }

@@ -25,7 +25,7 @@ namespace SelfOrder {
                 if (storeInfo.OrderMethod == 1 || storeInfo.OrderMethod == 2) {
                     lblSubtitle.Text = SelfOrder.Resources.AppResources.SuccessfulText + " " + finalDeliveryTime.ToString() + "'";
                 } else {
-                    lblSubtitle.Text = SelfOrder.Resources.AppResources.OrderNumberText + " " + orderNumber.ToString() + "'";
+                    lblSubtitle.Text = SelfOrder.Resources.AppResources.OrderNumberText + " " + orderNumber.ToString();
                 }
             } else if (orderResponse.Status == 2) {
                 lblTitle.Text = SelfOrder.Resources.AppResources.NotSuccessfulTitle;

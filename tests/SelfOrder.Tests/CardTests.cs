@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using static SelfOrder.Tests.AppHarness;
@@ -50,6 +52,17 @@ namespace SelfOrder.Tests
 			});
 			WaitFor(Dish);
 			Assert.Contains("[1] <imgBack.png>\n" + "Καλάθι", Presenter.Screen);
+			Assert.DoesNotContain("(web)", Presenter.Screen);
+			// A result address without eventId closes the checkout with the unknown error.
+			Using("VIVA_CHECKOUT_URL", "http://127.0.0.1:65433", () =>
+			{
+				Send();
+				WaitFor("(web) http://127.0.0.1:65433/web/checkout?ref=");
+				var page = (OrderPage)Application.Current.MainPage.Navigation.NavigationStack.Last();
+				Presenter.Loop.Invoke(() => page.FindByName<WebView>("webView").SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "http://127.0.0.1:65433/web/checkout/result?t=1")));
+				WaitFor(SelfOrder.Models.CardModels.ErrorMessageClass.ErrorMessageByEventID(null));
+			});
+			Answer("OK");
 			Assert.DoesNotContain("(web)", Presenter.Screen);
 			Assert.Empty(Presenter.Errors);
 		}

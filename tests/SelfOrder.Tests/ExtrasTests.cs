@@ -113,6 +113,11 @@ namespace SelfOrder.Tests
 			Assert.Contains("Επιλογή ονόματος\n    Μαρία", Presenter.Screen);
 			Tap("Επιλογή φωτογραφίας");
 			WaitFor("-- photo");
+			Answer(photo + ".missing"); // unreadable: a warning, and the loading popup goes
+			Warns("Δεν υπάρχει άδεια για τις φωτογραφίες");
+			Assert.StartsWith("== ExtrasPage", Presenter.Screen);
+			Tap("Επιλογή φωτογραφίας");
+			WaitFor("-- photo");
 			Answer(photo);
 			WaitFor("Επιλογή φωτογραφίας\n    extras-cake.jpg");
 			Add();
@@ -221,6 +226,18 @@ namespace SelfOrder.Tests
 			Warns("Συμπληρώστε τα υποχρεωτικά πεδία");
 			Assert.Contains("== ExtrasPage", Presenter.Screen);
 			Assert.Empty(Rows());
+			// A failed save (the basket locked by another connection) warns, and Add works again after it.
+			Drawer("Ψωμί");
+			Pick("Πίτα");
+			using (var other = Database())
+			{
+				other.Execute("begin exclusive");
+				Tap("Προσθήκη");
+				Warns("locked");
+				other.Execute("rollback");
+			}
+			Add();
+			Assert.Single(Rows());
 		}
 
 		// A multiple-choice group stops at MaxItemSelection; a required single choice stays picked, an optional one can be unpicked.
@@ -271,6 +288,13 @@ namespace SelfOrder.Tests
 			Pick("Τυρί");
 			Tap("Αποθήκευση");
 			Assert.Contains("11.80€", Presenter.Screen);
+			// Κανονική (index 0) puts the first price column and catalogue back.
+			Drawer("Μέγεθος");
+			Pick("Κανονική");
+			Assert.Contains("8.50€", Presenter.Screen);
+			Drawer("Έξτρα");
+			Assert.Contains("Τυρί\n        0.50€", Presenter.Screen);
+			Assert.Contains("Μισή πίτα", Presenter.Screen);
 		}
 
 		// Ψήσιμο πίτας is linked to Χωρίς ψωμί: disabled while Ψωμί is empty or that extra is chosen, and then cleared.

@@ -138,6 +138,15 @@ namespace SelfOrder.Tests
 			Assert.Empty(Presenter.Errors);
 		}
 
+		// A request whose caller has cancelled gives up, as on a timeout.
+		[Fact]
+		public async System.Threading.Tasks.Task ARequestCancelledByItsCallerReturnsNothing()
+		{
+			_ = Store; // the settings that point the app at the stand-in
+			Assert.True((await SelfOrder.Helpers.WebApiHelper.GetSchedules(System.Threading.CancellationToken.None, 30)).Item1);
+			Assert.Equal((false, null), await SelfOrder.Helpers.WebApiHelper.GetSchedules(new System.Threading.CancellationToken(true), 30));
+		}
+
 		// Search lists the categories; one scrolls the items to it and the bar shows it selected; the bar's own tap does too; close returns.
 		[Fact]
 		public void SearchScrollsToTheChosenCategoryAndCloseReturns()

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using SelfOrder.Helpers;
+using SelfOrder.Models;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using static SelfOrder.Tests.AppHarness;
@@ -90,6 +93,7 @@ namespace SelfOrder.Tests
 			Tap("imgBack"); WaitFor("== OrderPage");
 			Tap("imgDelete"); // the Coca-Cola line
 			Assert.DoesNotContain("Coca-Cola", Presenter.Screen);
+			Shows("λείπουν 6.65€");
 			Shows("Υποσύνολο : \n1.50€");
 			Assert.Equal(1, Lines());
 			Tap("imgDelete");
@@ -132,6 +136,12 @@ namespace SelfOrder.Tests
 			Launch();
 			OpenBasket();
 			Tap("Delivery");
+			Tap("imgBack"); // the on-screen back closes the drawer; the basket's taps work again
+			WaitFor("Καταχώρηση πελάτη");
+			Assert.DoesNotContain("-- drawer", Presenter.Screen);
+			Tap("Καταχώρηση πελάτη"); WaitFor("== CustomerPage");
+			Back(); WaitFor("== OrderPage");
+			Tap("Delivery");
 			Assert.Matches(@"Τρόπος αποστολής\n\[\d+\] Delivery\n    \[x\] \n\[\d+\] TakeAway\n    \[ \]", Presenter.Screen);
 			Tap("TakeAway");
 			Shows("] Take-Away\n");
@@ -165,6 +175,14 @@ namespace SelfOrder.Tests
 			Answer("14 30");
 			Shows("] " + saturday.ToString("dd/MM/yyyy") + " 14:30\n");
 			Assert.Empty(Presenter.Errors);
+		}
+
+		// A closing hour on the hour offers its minute 00 alone.
+		[Fact]
+		public void TheTimePickerOffersNoMinutePastTheClosingTime()
+		{
+			var day = new List<ScheduleClass> { new ScheduleClass { OpeningTime = new TimeSpan(9, 30, 0), ClosingTime = new TimeSpan(14, 0, 0) } };
+			Assert.Equal(new[] { "00" }, new DateTimeHelper().GetHours(day, 14)[1] as IEnumerable<object>);
 		}
 
 		// Today can be picked only when the date rules admit it (take-away, not Sunday, not 21-31 December):
@@ -237,6 +255,7 @@ namespace SelfOrder.Tests
 				Assert.Equal(30, (int)line["StoreID"]);
 				Assert.Equal("Nikos|6912345678|Egnatia 5|Κέντρο|1|8", string.Join("|", new[] { "CustomerName", "CustomerPhone", "CustomerAddress", "CustomerLocation", "PaymentMethod", "RetailDelivery" }.Select(k => (string)line[k])));
 				Assert.Equal(monday.AddHours(14.5), (DateTime)line["DeliveryDateTime"]);
+				Assert.Equal(0, (int)line["Printed"]);
 			}
 			Back();
 			Assert.StartsWith("== PendingPage", Presenter.Screen);

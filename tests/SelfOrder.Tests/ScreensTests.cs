@@ -121,6 +121,20 @@ namespace SelfOrder.Tests
 			}
 		}
 
+		// Switched off and on again, the behaviour leaves the image's later binding contexts alone.
+		[Fact]
+		public void GrayscaleBehaviourSwitchedBackOnAddsNoMoreTransformations()
+		{
+			FormsTestPlatform.Init();
+			var image = new FFImageLoading.Forms.CachedImage();
+			SelfOrder.Models.GrayscaleTransformationBehavior.SetAttachBehavior(image, false);
+			image.BindingContext = 1;
+			Assert.Single(image.Transformations);
+			SelfOrder.Models.GrayscaleTransformationBehavior.SetAttachBehavior(image, true);
+			image.BindingContext = 2;
+			Assert.Single(image.Transformations);
+		}
+
 		[Fact]
 		public void AboutPageShowsTheStoresAboutText() => TileOpens("Σχετικά", "AboutPage", "Skewer Spot", "Από το 1998 ψήνουμε στα κάρβουνα.");
 

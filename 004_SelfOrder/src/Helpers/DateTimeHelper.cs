@@ -30,11 +30,11 @@ namespace SelfOrder.Helpers
                 }
             }
 
-            // Minutes are cut only when the chosen hour is an opening or closing hour with
-            // non-zero minutes; opening takes priority. Opening 9:30 with hour 9 gives "30".."59";
-            // closing 14:15 with hour 14 gives "00".."15".
+            // Minutes are cut when the chosen hour is an opening hour with non-zero minutes or a
+            // closing hour; opening takes priority. Opening 9:30 with hour 9 gives "30".."59";
+            // closing 14:15 with hour 14 gives "00".."15", and closing 14:00 gives "00".
             ScheduleClass start = mItems.Where(x => x.OpeningTime.Hours == selectedHour && x.OpeningTime.Minutes > 0).FirstOrDefault();
-            ScheduleClass end = mItems.Where(x => x.ClosingTime.Hours == selectedHour && x.ClosingTime.Minutes > 0).FirstOrDefault();
+            ScheduleClass end = mItems.Where(x => x.ClosingTime.Hours == selectedHour).FirstOrDefault();
             if (start != null)
             {
                 for (int start_time = start.OpeningTime.Minutes; start_time <= 59; start_time++)

@@ -21,6 +21,14 @@ namespace SelfOrder.Helpers
         {
             return serverIP;
         }
+
+        // The caller's token, cancelled too after the given seconds; disposed with its request.
+        static CancellationTokenSource Timeout(CancellationToken token, int seconds)
+        {
+            var source = CancellationTokenSource.CreateLinkedTokenSource(token);
+            source.CancelAfter(TimeSpan.FromSeconds(seconds));
+            return source;
+        }
         #endregion
 
         #region >--------------- Catalog APIs ---------------<
@@ -34,7 +42,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token))
+                    using (var timeout = Timeout(token, 20))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
 
                         if (responseMessage.IsSuccessStatusCode)
@@ -67,7 +76,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, urL))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token))
+                    using (var timeout = Timeout(token, 20))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
 
                         if (responseMessage.IsSuccessStatusCode)
@@ -103,7 +113,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(timeOut)).Token))
+                    using (var timeout = Timeout(token, timeOut))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
 
                         if (responseMessage.IsSuccessStatusCode)
@@ -150,7 +161,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token))
+                    using (var timeout = Timeout(token, 20))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -177,7 +189,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token))
+                    using (var timeout = Timeout(token, 20))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -222,7 +235,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token))
+                    using (var timeout = Timeout(token, 5))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -246,6 +260,7 @@ namespace SelfOrder.Helpers
         public async static Task<(bool, int,string)> SendOrderItems(CancellationToken token, int id,List<OrderClass> orderClass)
         {
             int statusCode = 400;
+            string error = "";
 
             try
             {
@@ -262,7 +277,8 @@ namespace SelfOrder.Helpers
                     message.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(authByteArray));
                     message.Content = new StringContent(JsonConvert.SerializeObject(orderClass), System.Text.Encoding.UTF8, "application/json");
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token))
+                    using (var timeout = Timeout(token, 20))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         var isSucses = responseMessage.IsSuccessStatusCode;
                         var code = (int)responseMessage.StatusCode;
@@ -272,9 +288,12 @@ namespace SelfOrder.Helpers
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                error = ex.Message;
+            }
 
-            return (false, statusCode, "");
+            return (false, statusCode, error);
         }
         #endregion >--------------- eof SEND Order APIs ---------------<
 
@@ -287,7 +306,8 @@ namespace SelfOrder.Helpers
 
                 using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = Timeout(token, 10))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
 
                         if (responseMessage.IsSuccessStatusCode)

@@ -38,25 +38,24 @@ namespace SelfOrder.Models
                 return;
             }
 
-            // A new delegate is created on every call, so the -= below never matches an earlier
-            // +=; switching back to true does not detach an earlier handler.
-            EventHandler addGrayscale = (sender, e) =>
-            {
-                var grayscaleTransformation = new GrayscaleTransformation();
-                // Each binding-context change appends another transformation, so they can pile up
-                // on the same image.
-                cachedImage.Transformations.Add(grayscaleTransformation);
-            };
-
+            // The handler is one static method, so the -= below removes the one that false added.
             var attachBehavior = (bool)newValue;
             if (!attachBehavior)
             {
-                cachedImage.BindingContextChanged += addGrayscale;
+                cachedImage.BindingContextChanged += AddGrayscale;
             }
             else
             {
-                cachedImage.BindingContextChanged -= addGrayscale;
+                cachedImage.BindingContextChanged -= AddGrayscale;
             }
+        }
+
+        static void AddGrayscale(object sender, EventArgs e)
+        {
+            var grayscaleTransformation = new GrayscaleTransformation();
+            // Each binding-context change appends another transformation, so they can pile up
+            // on the same image.
+            ((CachedImage)sender).Transformations.Add(grayscaleTransformation);
         }
     }
 }

@@ -29,10 +29,10 @@ namespace SelfOrder.Objects
             // This formatted value is never read; "mm" here would give minutes, not month.
             var dt = DateTime.Now.ToString("dd/mm/yyy HH:mm:ss");
 
-            // Hour and minute are read from two separate DateTime.Now calls, so they can straddle
-            // a minute boundary.
-            listTime.Add(DateTime.Now.Hour.ToString());
-            listTime.Add(DateTime.Now.Minute.ToString());
+            // Hour and minute are read from one moment, so they cannot straddle an hour boundary.
+            var now = DateTime.Now;
+            listTime.Add(now.Hour.ToString());
+            listTime.Add(now.Minute.ToString());
             SelectedTime = listTime;
 
         }

@@ -22,7 +22,8 @@ namespace SelfOrder.Helpers.CardHelper
 
                     message.Content = new StringContent("grant_type=client_credentials", Encoding.UTF8, "application/x-www-form-urlencoded");
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -58,7 +59,8 @@ namespace SelfOrder.Helpers.CardHelper
                 {
                     message.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -108,7 +110,8 @@ namespace SelfOrder.Helpers.CardHelper
 
                     message.Content = new StringContent(jsonString, Encoding.UTF8, "application/json");
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -152,7 +155,8 @@ namespace SelfOrder.Helpers.CardHelper
 
                     message.Content = new StringContent(jsonString, Encoding.UTF8, "application/json");
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -200,6 +204,8 @@ namespace SelfOrder.Helpers.CardHelper
                         currencyCode = 978,
                         customer = new
                         {
+                            email,
+                            phone,
                             requestLang = "el",
                             countryCode = "GR"
                         }
@@ -207,7 +213,8 @@ namespace SelfOrder.Helpers.CardHelper
 
                     message.Content = new StringContent(jsonString, Encoding.UTF8, "application/json");
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
@@ -266,7 +273,8 @@ namespace SelfOrder.Helpers.CardHelper
 
                     message.Content = new StringContent(jsonString, Encoding.UTF8, "application/json");
 
-                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token))
+                    using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                    using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {

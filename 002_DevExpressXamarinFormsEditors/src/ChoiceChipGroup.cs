@@ -33,7 +33,7 @@ namespace DevExpress.XamarinForms.Editors {
 			get { return (Chip)GetValue(ChoiceChipGroup.SelectedChipProperty); }
 			set { SetValue(ChoiceChipGroup.SelectedChipProperty, value); }
 		}
-		public new object SelectedItem {
+		public object SelectedItem {
 			get { return GetValue(ChoiceChipGroup.SelectedItemProperty); }
 			set { SetValue(ChoiceChipGroup.SelectedItemProperty, value); }
 		}

@@ -22,7 +22,7 @@ namespace DevExpress.XamarinForms.Editors {
 	/// (FilterMode, FilterComparisonType) and shows in SearchText.
 	/// </summary>
 	public class ComboBoxEdit : ItemsEditBase, IComboBoxEditController {
-		static BindableProperty P<T>(string name, T defaultValue = default, Action<ItemsEditBase, object, object> changed = null) {
+		static BindableProperty Create<T>(string name, T defaultValue = default, Action<ItemsEditBase, object, object> changed = null) {
 			return Create(name, defaultValue, changed, typeof(ComboBoxEdit));
 		}
 		public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(ComboBoxEdit), null, BindingMode.TwoWay,
@@ -31,30 +31,30 @@ namespace DevExpress.XamarinForms.Editors {
 			propertyChanged: (b, o, n) => ((ComboBoxEdit)b).OnSelectedIndexChanged((int)n));
 		internal static readonly BindablePropertyKey SearchTextPropertyKey = BindableProperty.CreateReadOnly(nameof(SearchText), typeof(string), typeof(ComboBoxEdit), null);
 		public static readonly BindableProperty SearchTextProperty = SearchTextPropertyKey.BindableProperty;
-		public static readonly BindableProperty IsFilterEnabledProperty = P(nameof(IsFilterEnabled), false);
-		public static readonly BindableProperty KeepFocusOnItemSelectionProperty = P(nameof(KeepFocusOnItemSelection), false);
-		public static readonly BindableProperty FilterModeProperty = P(nameof(FilterMode), FilterMode.StartsWith);
-		public static readonly BindableProperty FilterComparisonTypeProperty = P(nameof(FilterComparisonType), StringComparison.CurrentCultureIgnoreCase);
-		public static readonly BindableProperty IsDropDownIconVisibleProperty = P(nameof(IsDropDownIconVisible), true);
-		public static readonly BindableProperty DropDownIconProperty = P(nameof(DropDownIcon), (ImageSource)null, OnIconChanged);
-		public static readonly BindableProperty DropUpIconProperty = P(nameof(DropUpIcon), (ImageSource)null, OnIconChanged);
-		public static readonly BindableProperty DropDownIconColorProperty = P(nameof(DropDownIconColor), Color.Default);
-		public static readonly BindableProperty DropDownBackgroundColorProperty = P(nameof(DropDownBackgroundColor), Color.Default);
-		public static readonly BindableProperty DropDownSelectedItemBackgroundColorProperty = P(nameof(DropDownSelectedItemBackgroundColor), Color.Default);
-		public static readonly BindableProperty DropDownItemTextColorProperty = P(nameof(DropDownItemTextColor), Color.Default);
-		public static readonly BindableProperty DropDownSelectedItemTextColorProperty = P(nameof(DropDownSelectedItemTextColor), Color.Default);
-		public static readonly BindableProperty DropDownItemFontSizeProperty = P(nameof(DropDownItemFontSize), 0.0);
-		public static readonly BindableProperty DropDownItemFontAttributesProperty = P(nameof(DropDownItemFontAttributes), FontAttributes.None);
-		public static readonly BindableProperty DropDownItemFontFamilyProperty = P(nameof(DropDownItemFontFamily), (string)null);
-		public static readonly BindableProperty DropDownItemPaddingProperty = P(nameof(DropDownItemPadding), default(Thickness));
-		public static readonly BindableProperty PrefixProperty = P(nameof(Prefix), (string)null);
-		public static readonly BindableProperty SuffixProperty = P(nameof(Suffix), (string)null);
-		public static readonly BindableProperty AffixIndentProperty = P(nameof(AffixIndent), 0.0);
-		public static readonly BindableProperty AffixFontAttributesProperty = P(nameof(AffixFontAttributes), FontAttributes.None);
-		public static readonly BindableProperty AffixFontSizeProperty = P(nameof(AffixFontSize), 0.0);
-		public static readonly BindableProperty AffixFontFamilyProperty = P(nameof(AffixFontFamily), (string)null);
-		public static readonly BindableProperty AffixColorProperty = P(nameof(AffixColor), Color.Default);
-		public static readonly BindableProperty DisabledAffixColorProperty = P(nameof(DisabledAffixColor), Color.Default);
+		public static readonly BindableProperty IsFilterEnabledProperty = Create(nameof(IsFilterEnabled), false);
+		public static readonly BindableProperty KeepFocusOnItemSelectionProperty = Create(nameof(KeepFocusOnItemSelection), false);
+		public static readonly BindableProperty FilterModeProperty = Create(nameof(FilterMode), FilterMode.StartsWith);
+		public static readonly BindableProperty FilterComparisonTypeProperty = Create(nameof(FilterComparisonType), StringComparison.CurrentCultureIgnoreCase);
+		public static readonly BindableProperty IsDropDownIconVisibleProperty = Create(nameof(IsDropDownIconVisible), true);
+		public static readonly BindableProperty DropDownIconProperty = Create(nameof(DropDownIcon), (ImageSource)null, OnIconChanged);
+		public static readonly BindableProperty DropUpIconProperty = Create(nameof(DropUpIcon), (ImageSource)null, OnIconChanged);
+		public static readonly BindableProperty DropDownIconColorProperty = Create(nameof(DropDownIconColor), Color.Default);
+		public static readonly BindableProperty DropDownBackgroundColorProperty = Create(nameof(DropDownBackgroundColor), Color.Default);
+		public static readonly BindableProperty DropDownSelectedItemBackgroundColorProperty = Create(nameof(DropDownSelectedItemBackgroundColor), Color.Default);
+		public static readonly BindableProperty DropDownItemTextColorProperty = Create(nameof(DropDownItemTextColor), Color.Default);
+		public static readonly BindableProperty DropDownSelectedItemTextColorProperty = Create(nameof(DropDownSelectedItemTextColor), Color.Default);
+		public static readonly BindableProperty DropDownItemFontSizeProperty = Create(nameof(DropDownItemFontSize), 0.0);
+		public static readonly BindableProperty DropDownItemFontAttributesProperty = Create(nameof(DropDownItemFontAttributes), FontAttributes.None);
+		public static readonly BindableProperty DropDownItemFontFamilyProperty = Create(nameof(DropDownItemFontFamily), (string)null);
+		public static readonly BindableProperty DropDownItemPaddingProperty = Create(nameof(DropDownItemPadding), default(Thickness));
+		public static readonly BindableProperty PrefixProperty = Create(nameof(Prefix), (string)null);
+		public static readonly BindableProperty SuffixProperty = Create(nameof(Suffix), (string)null);
+		public static readonly BindableProperty AffixIndentProperty = Create(nameof(AffixIndent), 0.0);
+		public static readonly BindableProperty AffixFontAttributesProperty = Create(nameof(AffixFontAttributes), FontAttributes.None);
+		public static readonly BindableProperty AffixFontSizeProperty = Create(nameof(AffixFontSize), 0.0);
+		public static readonly BindableProperty AffixFontFamilyProperty = Create(nameof(AffixFontFamily), (string)null);
+		public static readonly BindableProperty AffixColorProperty = Create(nameof(AffixColor), Color.Default);
+		public static readonly BindableProperty DisabledAffixColorProperty = Create(nameof(DisabledAffixColor), Color.Default);
 
 		public ComboBoxEdit() {
 			DefaultThemeStyle = new ComboBoxEditStyle(this);

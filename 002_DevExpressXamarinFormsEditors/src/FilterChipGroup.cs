@@ -56,15 +56,15 @@ namespace DevExpress.XamarinForms.Editors {
 			}
 			// Drops chips that are no longer in the group with their items, from the last index
 			// down, so each removal leaves the indices still to remove in place.
-			List<int> indeciesToRemove = new List<int>();
+			List<int> indicesToRemove = new List<int>();
 			for(int i = selectedChips.Count - 1; i >= 0; i--)
 				if(!Chips.Contains(selectedChips[i]))
-					indeciesToRemove.Add(i);
-			indeciesToRemove.ForEach(it => {
+					indicesToRemove.Add(i);
+			indicesToRemove.ForEach(it => {
 				selectedChips.RemoveAt(it);
 				selectedItems.RemoveAt(it);
 			});
-			return (changed || indeciesToRemove.Count > 0);
+			return (changed || indicesToRemove.Count > 0);
 		}
 		protected override void ChipSelectionChangedHandler(object sender, System.EventArgs e) {
 			Chip chip = sender as Chip;
@@ -85,11 +85,11 @@ namespace DevExpress.XamarinForms.Editors {
 		/// order. Example: chips A,B,C with A and C selected; selecting B finds A at index 0 and
 		/// inserts at 1, giving A,B,C.
 		/// </summary>
-		protected override void InsertNewSelectedChip(Chip SelectedChip) {
-			object SelectedItem = SelectedChip?.BindingContext;
+		protected override void InsertNewSelectedChip(Chip selectedChip) {
+			object selectedItem = selectedChip?.BindingContext;
 			int lastIndex = -1;
 			foreach(Chip chip in Chips) {
-				if(Equals(chip.BindingContext, SelectedItem))
+				if(Equals(chip.BindingContext, selectedItem))
 					break;
 				if(selectedItems.Contains(chip.BindingContext))
 					lastIndex = selectedItems.IndexOf(chip.BindingContext);
@@ -97,12 +97,12 @@ namespace DevExpress.XamarinForms.Editors {
 			// lastIndex is -1 or a valid index, so it is always below Count and the insert branch
 			// is the one taken.
 			if(lastIndex < selectedItems.Count) {
-				selectedItems.Insert(lastIndex + 1, SelectedItem);
-				selectedChips.Insert(lastIndex + 1, SelectedChip);
+				selectedItems.Insert(lastIndex + 1, selectedItem);
+				selectedChips.Insert(lastIndex + 1, selectedChip);
 			}
 			else {
-				selectedItems.Add(SelectedItem);
-				selectedChips.Add(SelectedChip);
+				selectedItems.Add(selectedItem);
+				selectedChips.Add(selectedChip);
 			}
 		}
 		internal override void OnChipWillBeRemoved(object sender, InternalChipChangedEventArgs e) {

@@ -135,8 +135,7 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
             base.UpdateValue(property);
         }
         protected override void OnIconPropertyChanged(object sender, IconPropertyChangedArgs e) {
-            IconType icon = e.IconType;
-            switch(icon) {
+            switch(e.IconType) {
                 case IconType.DropDownIcon:
                 case IconType.DropUpIcon:
                 UpdateDropDownIcon();
@@ -390,15 +389,15 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
             set { ComboBoxEditElement.SelectedItem = value; }
         }
     }
-    class AutoCompleateCollectionViewOwnerWrapper : CollectionViewOwnerWrapper {
-        public AutoCompleateCollectionViewOwnerWrapper(AutoCompleteEdit element, Context context) : base(element, context) {
+    class AutoCompleteCollectionViewOwnerWrapper : CollectionViewOwnerWrapper {
+        public AutoCompleteCollectionViewOwnerWrapper(AutoCompleteEdit element, Context context) : base(element, context) {
         }
-        AutoCompleteEdit AutoCompleateEditElement {
+        AutoCompleteEdit AutoCompleteEditElement {
             get { return (AutoCompleteEdit)Element; }
         }
         protected override object SelectedItem {
-            get { return AutoCompleateEditElement.SuggestedItem; }
-            set { AutoCompleateEditElement.SuggestedItem = value; }
+            get { return AutoCompleteEditElement.SuggestedItem; }
+            set { AutoCompleteEditElement.SuggestedItem = value; }
         }
     }
     class CollectionViewOwnerWrapper : Java.Lang.Object, PopupManagers.ICollectionViewOwner {
@@ -416,7 +415,6 @@ namespace DevExpress.XamarinForms.Editors.Wrappers {
         public global::Android.Views.View CollectionView {
             get {
                 Element.EnsureCollectionView();
-                var collectionView = Element.CollectionView;
                 if(contentContainer != null)
                     return contentContainer;
                 // The renderer is registered on the collection view so the Forms platform can find

@@ -2,8 +2,8 @@ using Xamarin.Forms;
 
 namespace DevExpress.XamarinForms.Editors.Android {
 	static class Constants {
-		// android.R.attr.state_checked: a state list's drawable for the checked state; an empty set matches any state.
-		public static readonly int[] CheckedState = { 16842912 };
+		// A state list's drawable for the checked state; an empty set matches any state.
+		public static readonly int[] CheckedState = { global::Android.Resource.Attribute.StateChecked };
 		public static readonly int[] DefaultState = new int[0];
 	}
 	/// <summary>A managed item handed to the native side.</summary>

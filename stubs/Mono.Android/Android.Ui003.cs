@@ -51,6 +51,17 @@ namespace Android.Graphics.Drawables
 	}
 }
 
+namespace Android
+{
+	public sealed partial class Resource
+	{
+		public sealed partial class Attribute
+		{
+			public const int StateChecked = 16842912;
+		}
+	}
+}
+
 namespace Java.Lang
 {
 	public sealed partial class String

@@ -120,13 +120,13 @@ namespace SelfOrder
                     // In a nested special-offer page nothing is saved to the database. The result
                     // is written back into the parent's group and its checked option, which this
                     // page holds by reference, so the parent page sees it after the pop.
-                    string extras2 = GetExtrasNewStyle(selectedItems);
+                    string extrasSummary = GetExtrasNewStyle(selectedItems);
                     var selectedSubItem = subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID && x.IsChecked).FirstOrDefault();
                     selectedSubItem.specialOfferComments = subExtrasSelectedGroup.specialOfferComments = lblComments.Text;
                     subExtrasSelectedGroup.AllExtrasAsJson = selectedSubItem.AllExtrasAsJson = extrasOriginalList;
                     subExtrasSelectedGroup.ExtraItemsNames = selectedSubItem.ExtraItemsNames = CreateExtraItemsNames(selectedItems)[0].AllExtraItems;
-                    if (extras2 != "")
-                        subExtrasSelectedGroup.SelectedExtras = mainItem.Name + ": " + extras2;
+                    if (extrasSummary != "")
+                        subExtrasSelectedGroup.SelectedExtras = mainItem.Name + ": " + extrasSummary;
                 }
                 await Navigation.PopAsync();
             }
@@ -146,7 +146,7 @@ namespace SelfOrder
             List<ExtraItemsAsJson> allExtraItemsAsJson = new List<ExtraItemsAsJson>();
             foreach (var item in list)
             {
-                allExtraItemsAsJson.Add(AddOneExtraItem(item));
+                allExtraItemsAsJson.Add(CreateExtraItemAsJson(item));
             }
             result.Add(new ExtraItemsAsJsonList()
             {
@@ -162,7 +162,7 @@ namespace SelfOrder
             foreach (var item in list)
             {
                 List<ExtraItemsAsJson> allExtraItemsAsJson = new List<ExtraItemsAsJson>();
-                allExtraItemsAsJson.Add(AddOneExtraItem(item));
+                allExtraItemsAsJson.Add(CreateExtraItemAsJson(item));
                 if (item.ExtraItemsNames != null && item.ExtraItemsNames.Count > 0)
                 {
                     foreach (var i in item.ExtraItemsNames)
@@ -179,7 +179,7 @@ namespace SelfOrder
             return result;
         }
 
-        private ExtraItemsAsJson AddOneExtraItem(InventoryExtrasClass item)
+        private ExtraItemsAsJson CreateExtraItemAsJson(InventoryExtrasClass item)
         {
             return new ExtraItemsAsJson()
             {
@@ -355,8 +355,8 @@ namespace SelfOrder
             await InitDrawer();
         }
 
-        /// <param name="result">Όταν επιλέγουμε ονομα αλλαζει το text</param>
-        public async void SaveItemInOriginalList(string result = "")
+        /// <param name="selectedName">Όταν επιλέγουμε ονομα αλλαζει το text</param>
+        public async void SaveItemInOriginalList(string selectedName = "")
         {
             if (extrasSelectedGroup != null)
             {
@@ -366,35 +366,35 @@ namespace SelfOrder
                 var item = extrasOriginalList.Where(x => x.InventoryItemID == extrasSelectedGroup.InventoryItemID && x.ExtrasItemID == extrasSelectedGroup.ExtrasItemID && x.MainGroupItemID == extrasSelectedGroup.MainGroupItemID).FirstOrDefault();
                 if (item != null)
                 {
-                    if (!string.IsNullOrWhiteSpace(result))
+                    if (!string.IsNullOrWhiteSpace(selectedName))
                     {
                         item.IsChecked = true;
-                        item.Name = result;
+                        item.Name = selectedName;
                     }
                     item.SelectedExtras = extrasSelectedGroup.SelectedExtras;
                 }
                 if (!string.IsNullOrWhiteSpace(extrasSelectedGroup.SelectedExtras))
                 {
-                    var isCheckedItem = extrasOriginalList.Where(x => x.MainGroupItemID == extrasSelectedGroup.MainGroupItemID && x.IsChecked).FirstOrDefault();
-                    if (isCheckedItem != null)
+                    var checkedItem = extrasOriginalList.Where(x => x.MainGroupItemID == extrasSelectedGroup.MainGroupItemID && x.IsChecked).FirstOrDefault();
+                    if (checkedItem != null)
                     {
                         // Quantity limits change only when the checked option differs from the one
                         // checked when the drawer opened. A new minimum resets the quantity to 0,
                         // so the customer has to enter it again.
-                        if (isCheckedItem.ExtrasItemID != previousExtrasItemID)
+                        if (checkedItem.ExtrasItemID != previousExtrasItemID)
                         {
-                            if (isCheckedItem.MinimumQuantity > 0)
+                            if (checkedItem.MinimumQuantity > 0)
                             {
-                                minimumQuantity = isCheckedItem.MinimumQuantity;
+                                minimumQuantity = checkedItem.MinimumQuantity;
                                 lblQuantity.Text = string.Format(quantityFormat, 0);
                             }
-                            if (isCheckedItem.MaximumQuantity > 0)
+                            if (checkedItem.MaximumQuantity > 0)
                             {
-                                maximumQuantity = isCheckedItem.MaximumQuantity;
+                                maximumQuantity = checkedItem.MaximumQuantity;
                             }
-                            if (isCheckedItem.QuantityStep > 0)
+                            if (checkedItem.QuantityStep > 0)
                             {
-                                quantityStep = isCheckedItem.QuantityStep;
+                                quantityStep = checkedItem.QuantityStep;
                             }
                         }
                     }
@@ -412,12 +412,12 @@ namespace SelfOrder
                 {
                     extrasItem.Enabled = false;
                     extrasItem.SelectedExtras = "";
-                    foreach (var ex in extrasOriginalList)
+                    foreach (var extra in extrasOriginalList)
                     {
-                        if (ex.MainGroupItemID == extrasItem.MainGroupItemID)
+                        if (extra.MainGroupItemID == extrasItem.MainGroupItemID)
                         {
-                            ex.SelectedExtras = "";
-                            ex.IsChecked = ex.IsIncluded ? true : false;
+                            extra.SelectedExtras = "";
+                            extra.IsChecked = extra.IsIncluded ? true : false;
                         }
                     }
                 }
@@ -485,11 +485,11 @@ namespace SelfOrder
                 //Φίλτρο για τα extras που ανήκουν το κεντρικό είδος
                 //Και που είναι του συγκεκριμένου group
                 //Και που δεν είναι disabled
-                var selList = extrasOriginalList.Where(x => x.InventoryItemID == mainItem.InventoryItemID && x.MainGroupItemID == extrasSelectedGroup.MainGroupItemID && x.DisabledByCatalogMain == false).ToList();
+                var groupExtras = extrasOriginalList.Where(x => x.InventoryItemID == mainItem.InventoryItemID && x.MainGroupItemID == extrasSelectedGroup.MainGroupItemID && x.DisabledByCatalogMain == false).ToList();
                 // The drawer works on a copy made through JSON, so edits there do not touch
                 // extrasOriginalList until they are saved.
-                var jsonList = JsonConvert.SerializeObject(selList);
-                selectedExtrasList = JsonConvert.DeserializeObject<ObservableCollection<InventoryExtrasClass>>(jsonList);
+                var groupExtrasJson = JsonConvert.SerializeObject(groupExtras);
+                selectedExtrasList = JsonConvert.DeserializeObject<ObservableCollection<InventoryExtrasClass>>(groupExtrasJson);
                 listviewSelectedExtras.ItemsSource = selectedExtrasList;
 
                 drawerView.DrawerContentHeight = Application.Current.MainPage.Height;
@@ -504,7 +504,7 @@ namespace SelfOrder
                 // The drawer height is capped to the page height minus the header, footer and
                 // status bar. For example, a page of 800 with header 60, footer 70 and status 20
                 // caps at 650. A list of 300 gets 302.
-                double total = totalExtent >= Application.Current.MainPage.Height - (headerDrawerHeight + ((!extrasSelectedGroup.MultipleSelection && extrasSelectedGroup.RequiredField) ? 0 : footerDrawerHeight) + statusBarHeight) ?
+                double contentHeight = totalExtent >= Application.Current.MainPage.Height - (headerDrawerHeight + ((!extrasSelectedGroup.MultipleSelection && extrasSelectedGroup.RequiredField) ? 0 : footerDrawerHeight) + statusBarHeight) ?
                                Application.Current.MainPage.Height - (headerDrawerHeight + ((!extrasSelectedGroup.MultipleSelection && extrasSelectedGroup.RequiredField) ? 0 : footerDrawerHeight) + statusBarHeight)
                                :
                                totalExtent + 2;
@@ -512,7 +512,7 @@ namespace SelfOrder
                 // A single-choice required group has no footer, since picking closes it. The same
                 // condition removes the footer from the height cap above.
                 drawerView.DrawerFooterHeight = ((!extrasSelectedGroup.MultipleSelection && extrasSelectedGroup.RequiredField) || footerDrawerHeight <= 0) ? 0 : footerDrawerHeight;
-                drawerView.DrawerContentHeight = total;
+                drawerView.DrawerContentHeight = contentHeight;
 
                 await Task.Delay(1);
                 drawerView.IsDrawerOpened = true;

@@ -127,12 +127,12 @@ namespace SelfOrder
             if (subExtrasSelectedGroup != null)
             {
                 // FirstOrDefault can return null when no extra in the group is checked. The next
-                // line reads temp without a null check, so the caller has to supply a group with
+                // line reads selectedSubItem without a null check, so the caller has to supply a group with
                 // one checked extra.
-                var temp = subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID && x.IsChecked).FirstOrDefault();
-                if (temp.ExtrasItemID == subExtrasSelectedGroup.specialOfferExtrasItemID)
+                var selectedSubItem = subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID && x.IsChecked).FirstOrDefault();
+                if (selectedSubItem.ExtrasItemID == subExtrasSelectedGroup.specialOfferExtrasItemID)
                 {
-                    lblComments.Text = temp.specialOfferComments;
+                    lblComments.Text = selectedSubItem.specialOfferComments;
                 }
             }
             #endregion
@@ -332,10 +332,10 @@ namespace SelfOrder
                         {
                             if ((extraItem.IsChecked == true && extraItem.IsIncluded == false) || (extraItem.IsChecked == false && extraItem.IsIncluded == true))
                             {
-                                var temp2 = extrasGroupList.Where(x => x.MainGroupItemID == extraItem.MainGroupItemID).FirstOrDefault();
-                                if (temp2 != null)
+                                var groupRow = extrasGroupList.Where(x => x.MainGroupItemID == extraItem.MainGroupItemID).FirstOrDefault();
+                                if (groupRow != null)
                                 {
-                                    temp2.SelectedExtras = "";
+                                    groupRow.SelectedExtras = "";
                                 }
                                 extraItem.SelectedExtras = "";
                                 extraItem.IsChecked = extraItem.IsIncluded == true ? true : false;

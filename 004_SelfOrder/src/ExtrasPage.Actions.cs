@@ -112,8 +112,6 @@ namespace SelfOrder
                         DatabaseHelper.db().Insert(order);
                     else
                         DatabaseHelper.db().Update(order);
-
-                    var price2 = CalculateExtrasPrices(selectedItems);
                 }
                 else
                 {
@@ -133,7 +131,7 @@ namespace SelfOrder
             catch (Exception ex)
             {
                 eventIsRaised = false;
-                await DisplayAlert(AppResources.Warning, ex.Message.ToString(), AppResources.OK);
+                await DisplayAlert(AppResources.Warning, ex.Message, AppResources.OK);
             }
         }
 
@@ -267,8 +265,7 @@ namespace SelfOrder
         {
             if (eventIsRaised) return;
             eventIsRaised = true;
-            Frame obj = (Frame)sender;
-            InventoryExtrasClass item = obj.BindingContext as InventoryExtrasClass;
+            InventoryExtrasClass item = ((Frame)sender).BindingContext as InventoryExtrasClass;
             extrasSelectedGroup = item;
             if (isSpecialOffer)
             {

@@ -41,8 +41,7 @@ namespace SelfOrder
                     // count reaches MaxItemSelection; a MaxItemSelection of zero means no limit.
                     if ((from c in selectedExtrasList where c.IsChecked == true select c).Count() >= rowSelected.MaxItemSelection)
                     {
-                        int maxItems = rowSelected.MaxItemSelection;
-                        await DisplayAlert(AppResources.Warning, AppResources.CanNotSelectMoreThan + maxItems.ToString() + AppResources.Choices, AppResources.OK);
+                        await DisplayAlert(AppResources.Warning, AppResources.CanNotSelectMoreThan + rowSelected.MaxItemSelection.ToString() + AppResources.Choices, AppResources.OK);
                         return;
                     }
                 }

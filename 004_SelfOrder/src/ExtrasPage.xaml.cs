@@ -222,7 +222,7 @@ namespace SelfOrder
             if (isSubExtra)
             {
                 subExtrasSelectedGroup.SelectedExtras = subExtrasSelectedGroup.specialOfferExtras;
-                var cc = subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID).Select(c => { c.IsChecked = c.ExtrasItemID == subExtrasSelectedGroup.specialOfferExtrasItemID ? true : false; return c; }).ToList();
+                subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID).Select(c => { c.IsChecked = c.ExtrasItemID == subExtrasSelectedGroup.specialOfferExtrasItemID ? true : false; return c; }).ToList();
             }
             return base.OnBackButtonPressed();
         }
@@ -241,7 +241,7 @@ namespace SelfOrder
             if (isSubExtra)
             {
                 subExtrasSelectedGroup.SelectedExtras = subExtrasSelectedGroup.specialOfferExtras;
-                var cc = subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID).Select(c => { c.IsChecked = c.ExtrasItemID == subExtrasSelectedGroup.specialOfferExtrasItemID ? true : false; return c; }).ToList();
+                subExtrasOriginalList.Where(x => x.MainGroupItemID == subExtrasSelectedGroup.MainGroupItemID).Select(c => { c.IsChecked = c.ExtrasItemID == subExtrasSelectedGroup.specialOfferExtrasItemID ? true : false; return c; }).ToList();
             }
             // The short delay lets the touch effect finish before the page is popped.
             await Task.Delay(100);

@@ -184,7 +184,7 @@ namespace SelfOrder
                 ID = item.ExtrasItemID,
                 Name = item.IsIncluded == true ? withoutPrefix + item.Name : item.Name,
                 Price = item.RetailPrice,
-                Qnt = item.IsIncluded == true ? 0 : 1,
+                Qnt = item.IsIncluded == true ? withoutQuantity : 1,
                 RealName = item.Name,
                 CatID = item.MainGroupItemID,
                 Checked = item.IsIncluded == true ? 2 : 1,

@@ -370,7 +370,7 @@ namespace SelfOrder
         }
         async void Plus_Event(VisualElement sender, TouchCompletedEventArgs args)
         {
-            decimal lblQuantityValue = Convert.ToDecimal(lblQuantity.Text.Replace(".", "."));
+            decimal lblQuantityValue = Convert.ToDecimal(lblQuantity.Text);
             decimal step = quantityStep > 0 ? quantityStep : 1.0m;
             decimal max = maximumQuantity > 0 ? maximumQuantity : 100;
             // Starting from zero, the first step goes straight to the minimum. With a minimum of
@@ -392,7 +392,7 @@ namespace SelfOrder
 
         async void Minus_Event(VisualElement sender, TouchCompletedEventArgs args)
         {
-            decimal lblQuantityValue = Convert.ToDecimal(lblQuantity.Text.Replace(".", "."));
+            decimal lblQuantityValue = Convert.ToDecimal(lblQuantity.Text);
             decimal step = quantityStep > 0 ? quantityStep : 1m;
             decimal min = minimumQuantity > 0 ? minimumQuantity : Math.Min(1, step);
             // The minimum defaults to 1 when none is set, or to a smaller step, the least that

@@ -7,7 +7,7 @@ namespace SelfOrder
 	{
 		private sealed class CategoryTemplate
 		{
-			internal ItemsPage root;
+			internal ItemsPage page;
 
 			internal object LoadDataTemplate()
 			{
@@ -34,9 +34,9 @@ namespace SelfOrder
 				var stack = new StackLayout { Spacing = 0 };
 				stack.SetValue(TouchEff.NativeAnimationProperty, true);
 				var touch = new TouchEff();
-				// root must be assigned before this runs, or subscribing the handler throws. Every
+				// page must be assigned before this runs, or subscribing the handler throws. Every
 				// generated cell adds its own handler to the page.
-				touch.Completed += root.CategoryTapped_Event;
+				touch.Completed += page.CategoryTapped_Event;
 				stack.Effects.Add(touch);
 
 				var lblCategory = new Label

@@ -8,7 +8,7 @@ namespace SelfOrder
 {
     public partial class ItemsPage : ContentPage
     {
-        private object LoadDataTemplate()
+        private DataTemplate CreateItemTemplate()
         {
             // The loadTemplate delegate runs once per realized cell, so every control, trigger and
             // touch effect below is created fresh for each row and never shared between rows.

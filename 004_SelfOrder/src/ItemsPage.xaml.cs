@@ -25,7 +25,7 @@ namespace SelfOrder
         private StoresClass storeInfo;
         bool isAlreadyRun = false;
         bool eventIsRaised = false;
-        bool runAnimationOnce = false;
+        bool basketBadgeShown = false;
         bool popUpCategorySelect = false;
         bool animationHasEnd = false;
         bool scrollAnimationIsRaised = false;
@@ -39,8 +39,8 @@ namespace SelfOrder
         {
             InitializeComponent();
             listviewItems.GroupHeaderTemplate = CreateTitleTemplate();
-            listviewItems.ItemTemplate = (DataTemplate)LoadDataTemplate();
-            colViewCategories.ItemTemplate = new DataTemplate(new CategoryTemplate { root = this }.LoadDataTemplate);
+            listviewItems.ItemTemplate = CreateItemTemplate();
+            colViewCategories.ItemTemplate = new DataTemplate(new CategoryTemplate { page = this }.LoadDataTemplate);
             statusBarHeight = DependencyService.Get<IStatusBar>().GetHeight();
             lblHeaderTitle.Margin = btnSearch.Margin = btnBack.Margin = new Thickness(0, statusBarHeight, 0, 0);
 
@@ -100,8 +100,8 @@ namespace SelfOrder
                 {
                     // The alert returns true for ContinueOrdering. Any other choice deletes all
                     // stored order lines and zeroes the badge count.
-                    var cancel = await DisplayAlert(AppResources.RecentOrderTitle, AppResources.RecentOrderContent, AppResources.ContinueOrdering, AppResources.Cancel);
-                    if (!cancel)
+                    var continueOrdering = await DisplayAlert(AppResources.RecentOrderTitle, AppResources.RecentOrderContent, AppResources.ContinueOrdering, AppResources.Cancel);
+                    if (!continueOrdering)
                     {
                         DatabaseHelper.db().DeleteAll<OrderClass>();
                         orderItems = 0;
@@ -112,19 +112,19 @@ namespace SelfOrder
             // is what unlocks taps again.
             eventIsRaised = false;
             lblBasketItems.Text = orderItems.ToString();
-            // runAnimationOnce tracks whether the badge is shown. It hides when the basket empties
+            // basketBadgeShown tracks whether the badge is shown. It hides when the basket empties
             // and pops in the first time items exist. If the badge is already shown, it pulses
             // instead. On stores with MenuNavigation the badge is never popped in.
-            if (orderItems == 0 && runAnimationOnce)
+            if (orderItems == 0 && basketBadgeShown)
             {
                 await lblBasketItems.ScaleTo(0, 200);
                 await btnBasket.ScaleTo(0, 200);
-                runAnimationOnce = false;
+                basketBadgeShown = false;
                 layoutBasket.IsVisible = false;
             }
-            else if (orderItems > 0 && !runAnimationOnce && !storeInfo.MenuNavigation)
+            else if (orderItems > 0 && !basketBadgeShown && !storeInfo.MenuNavigation)
             {
-                runAnimationOnce = true;
+                basketBadgeShown = true;
                 // The badge is scaled to 0 before being made visible, so the spring-out grows it
                 // from nothing.
                 await btnBasket.ScaleTo(0);
@@ -133,7 +133,7 @@ namespace SelfOrder
                 await btnBasket.ScaleTo(1, 200, Easing.SpringOut);
                 await lblBasketItems.ScaleTo(1, 500, Easing.SpringOut);
             }
-            else if (orderItems > 0 && runAnimationOnce)
+            else if (orderItems > 0 && basketBadgeShown)
             {
                 await lblBasketItems.ScaleTo(1.2, 200);
                 await lblBasketItems.ScaleTo(1, 200);
@@ -162,9 +162,9 @@ namespace SelfOrder
             CategoriesClass selectedItem = stackLayout.BindingContext as CategoriesClass;
             mCategoryItems.ToList().ForEach(c => c.Selected = false);
             selectedItem.Selected = true;
-            var scrollItemItem = itemsList.Where(dg => dg.Title == selectedItem.MainGroupItemName).FirstOrDefault().Items.FirstOrDefault();
+            var firstItem = itemsList.Where(dg => dg.Title == selectedItem.MainGroupItemName).FirstOrDefault().Items.FirstOrDefault();
             colViewCategories.ScrollTo(selectedItem, null, ScrollToPosition.Center);
-            listviewItems.ScrollTo(scrollItemItem, null, ScrollToPosition.Center);
+            listviewItems.ScrollTo(firstItem, null, ScrollToPosition.Center);
         }
         void ListviewItems_Scrolled(object sender, ItemsViewScrolledEventArgs e)
         {

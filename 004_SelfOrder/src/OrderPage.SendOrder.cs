@@ -50,19 +50,19 @@ namespace SelfOrder
 
 			if (await DisplayAlert(SelfOrder.Resources.AppResources.Warning, SelfOrder.Resources.AppResources.SendOrderQuestion, SelfOrder.Resources.AppResources.OK, SelfOrder.Resources.AppResources.Cancel) == true)
 			{
-				if (paymentMethod == 1)
+				if (paymentMethod == (int)PaymentMethods.Metrita)
 				{
 					SendOrderFinalEvent();
 				}
-				else if (paymentMethod == 2)
+				else if (paymentMethod == (int)PaymentMethods.Karta)
 				{
 					// On the card path isBusy stays set after the checkout page opens, so further
 					// taps are ignored.
 					cancelNavigation = false;
 
-					DecryptPassword uv = new DecryptPassword();
-					string ClientID = storeInfo.ClientID != null && storeInfo.ClientID.Length > 0 ? uv.GetPassword(storeInfo.ClientID) : "";
-					string ClientSecret = storeInfo.ClientSecret != null && storeInfo.ClientSecret.Length > 0 ? uv.GetPassword(storeInfo.ClientSecret) : "";
+					DecryptPassword decryptor = new DecryptPassword();
+					string ClientID = storeInfo.ClientID != null && storeInfo.ClientID.Length > 0 ? decryptor.GetPassword(storeInfo.ClientID) : "";
+					string ClientSecret = storeInfo.ClientSecret != null && storeInfo.ClientSecret.Length > 0 ? decryptor.GetPassword(storeInfo.ClientSecret) : "";
 
 					await LoadingHelper.DialogShow();
 					var access_token = await CardHelper.AccessToken.Request(ClientID, ClientSecret);
@@ -111,7 +111,7 @@ namespace SelfOrder
 		/// </summary>
 		private async void SendOrderFinalEvent(string transactionID = "")
 		{
-			if (paymentMethod == 2)
+			if (paymentMethod == (int)PaymentMethods.Karta)
 			{
 				lblHeaderTitle.Text = SelfOrder.Resources.AppResources.OrderTitle;
 
@@ -119,20 +119,20 @@ namespace SelfOrder
 				bottomStackLayout.IsVisible = true;
 			}
 
-			// Assumes a default customer exists; with none, info is null and the update throws.
-			var info = DatabaseHelper.db().Table<CustomerClass>().Where(x => x.IsDefault == true).FirstOrDefault();
+			// Assumes a default customer exists; with none, customer is null and the update throws.
+			var customer = DatabaseHelper.db().Table<CustomerClass>().Where(x => x.IsDefault == true).FirstOrDefault();
 			var guid = Guid.NewGuid().ToString();
 
 			// The update has no WHERE clause, so every basket row gets the same values and guid.
 			DatabaseHelper.db().Query<OrderClass>("Update OrderClass set StoreID=@StoreID,TransactionID=@TransactionID,CustomerName=@CustomerName,CustomerPhone=@CustomerPhone,CustomerAddress=@CustomerAddress,CustomerFloor=@CustomerFloor,CustomerLocation=@CustomerLocation,CustomerComments=@CustomerComments,Guid=@Guid,Printed=@Printed,DeliveryDateTime=@DeliveryDateTime,DocumentType=@DocumentType,PaymentMethod=@PaymentMethod,RetailDelivery=@RetailDelivery", new object[] {
 				storeInfo.StoreID,
 				transactionID,
-				info.Name,
-				info.Phone,
-				info.Address,
-				info.Floor,
-				info.Location,
-				info.Comments,
+				customer.Name,
+				customer.Phone,
+				customer.Address,
+				customer.Floor,
+				customer.Location,
+				customer.Comments,
 				guid,
 				0,
 				date + time,

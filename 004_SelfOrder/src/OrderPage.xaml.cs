@@ -21,7 +21,7 @@ namespace SelfOrder
     public partial class OrderPage : ContentPage
     {
         CancellationTokenSource source = new CancellationTokenSource();
-        int paymentMethod = 1; // Cash = 1, Card = 2
+        int paymentMethod = (int)PaymentMethods.Metrita; // Cash = 1, Card = 2
         int documentType = 1;
         int retailDelivery = (int)TableType.Delivery; // Delivery = 8, TakeAway = 7
         string address = string.Empty;
@@ -218,8 +218,8 @@ namespace SelfOrder
             isBusy = true;
             await Task.Delay(100);
 
-            var selectedPhoto = (sender as SwipeView).BindingContext as OrderClass;
-            EditItem_Event(selectedPhoto);
+            var selectedItem = (sender as SwipeView).BindingContext as OrderClass;
+            EditItem_Event(selectedItem);
         }
         
         async void SwipeEdit_Event(object sender, EventArgs e)
@@ -229,8 +229,8 @@ namespace SelfOrder
             isBusy = true;
             await Task.Delay(300);
 
-            var selectedPhoto = (sender as SwipeItemView).BindingContext as OrderClass;
-            EditItem_Event(selectedPhoto);
+            var selectedItem = (sender as SwipeItemView).BindingContext as OrderClass;
+            EditItem_Event(selectedItem);
         }
 
         async void EditItem_Event(OrderClass item)
@@ -254,9 +254,9 @@ namespace SelfOrder
             isBusy = true;
             await Task.Delay(300);
 
-            var selectedPhoto = (sender as SwipeItemView).BindingContext as OrderClass;
-            DatabaseHelper.db().Query<OrderClass>("Delete from OrderClass where _id=?", selectedPhoto.id);
-            orderItems.Remove(selectedPhoto);
+            var selectedItem = (sender as SwipeItemView).BindingContext as OrderClass;
+            DatabaseHelper.db().Query<OrderClass>("Delete from OrderClass where _id=?", selectedItem.id);
+            orderItems.Remove(selectedItem);
             if (orderItems.Count == 0)
             {
                 await Navigation.PopAsync();
@@ -294,7 +294,7 @@ namespace SelfOrder
             await Navigation.PushAsync(new CustomerPage(customerID, storeInfo, locationID));
         }
 
-        async void PaymentMehod_Event(VisualElement sender, TouchCompletedEventArgs args)
+        async void PaymentMethod_Event(VisualElement sender, TouchCompletedEventArgs args)
         {
             await Task.Delay(100);
             stlPaymentMethod.IsVisible = true;
@@ -318,8 +318,8 @@ namespace SelfOrder
 
         void DrawerPaymentMethod_Event(VisualElement sender, TouchCompletedEventArgs args)
         {
-            Grid senderfild = (Grid)sender;
-            paymentMethod = senderfild == grdCard ? (int)PaymentMethods.Karta : (int)PaymentMethods.Metrita;
+            Grid selectedGrid = (Grid)sender;
+            paymentMethod = selectedGrid == grdCard ? (int)PaymentMethods.Karta : (int)PaymentMethods.Metrita;
             Preferences.Set("PaymentMethod", paymentMethod);
             lblPaymentMethod.Text = paymentMethod == (int)PaymentMethods.Metrita ? SelfOrder.Resources.AppResources.Cash : paymentMethod == (int)PaymentMethods.Karta ? SelfOrder.Resources.AppResources.Card : "";
             PaymentMethodImage.Source = paymentMethod == (int)PaymentMethods.Metrita ? "imgCash.svg" : "imgCard.svg";
@@ -332,8 +332,8 @@ namespace SelfOrder
         /// </summary>
         void DrawerRetailDeliveryMethod_Event(VisualElement sender, TouchCompletedEventArgs args)
         {
-            Grid senderfild = (Grid)sender;
-            retailDelivery = senderfild == grdTakeAway ? (int)TableType.TakeAway : (int)TableType.Delivery;
+            Grid selectedGrid = (Grid)sender;
+            retailDelivery = selectedGrid == grdTakeAway ? (int)TableType.TakeAway : (int)TableType.Delivery;
             lblRetailDelivery.Text = retailDelivery == (int)TableType.TakeAway ? "Take-Away" : "Delivery";
             lblSelectDateTime.Text = SelfOrder.Resources.AppResources.DeliveryDateTimeEmpty;
             lblSelectDateTime.TextColor = Color.DarkRed;
@@ -356,13 +356,13 @@ namespace SelfOrder
 
             date = datePicker.Date; 
             time = new TimeSpan(hour, minutes, 0);
-            var result = date + time;
-            if (result <= System.DateTime.Now.AddHours(2))
+            var deliveryDateTime = date + time;
+            if (deliveryDateTime <= System.DateTime.Now.AddHours(2))
             {
                 await DisplayAlert(SelfOrder.Resources.AppResources.Warning, "Παρακαλώ επιλέξτε διάστημα μεγαλύτερο των δύο ωρών απο την τρέχουσα ώρα", SelfOrder.Resources.AppResources.OK);
                 return;
             }
-            lblSelectDateTime.Text = result.ToString("dd/MM/yyyy HH:mm");
+            lblSelectDateTime.Text = deliveryDateTime.ToString("dd/MM/yyyy HH:mm");
             lblSelectDateTime.TextColor = Color.ForestGreen;
         }
 
@@ -403,11 +403,11 @@ namespace SelfOrder
 
         InventoryItemsClass GetSelectedItemInfo(int inventoryItemID)
         {
-            foreach (var row in itemsList)
-                foreach (var firstrow in row.Items)
-                    if (firstrow.InventoryItemID == inventoryItemID)
+            foreach (var group in itemsList)
+                foreach (var item in group.Items)
+                    if (item.InventoryItemID == inventoryItemID)
                     {
-                        return firstrow;
+                        return item;
                     }
             return null;
         }
@@ -473,14 +473,14 @@ namespace SelfOrder
                 && resultUri.AbsolutePath.StartsWith("/web/checkout/result", StringComparison.OrdinalIgnoreCase))
             {
                 var eventId = GetQueryValue(resultUri, "eventId");
-                var tId = GetQueryValue(resultUri, "t");
+                var transactionId = GetQueryValue(resultUri, "t");
 
                 // An eventId of "0" is treated as a successful payment and the order is finalised
                 // with the "t" value; any other value, including a missing one, closes the web
                 // view and shows the error mapped from that id.
                 if (eventId == "0")
                 {
-                    SendOrderFinalEvent(tId);
+                    SendOrderFinalEvent(transactionId);
                 }
                 else
                 {

@@ -37,21 +37,21 @@ namespace SelfOrder
             // Each row is a fifth of the main page height, so the three rows take three fifths.
             // For example, an 800 high page gives rows of 160. This relies on the page having been
             // measured already.
-            double h = Application.Current.MainPage.Height / 5;
+            double rowHeight = Application.Current.MainPage.Height / 5;
             //For iOS resize the images
             if (Device.RuntimePlatform == "iOS")
             { 
                 // On iOS, images are two thirds of a row, e.g. 160 / 1.5 ≈ 106.7.
-                imgStores.HeightRequest = h / 1.5;
-                imgAbout.HeightRequest = h / 1.5;
-                imgCall.HeightRequest = h / 1.5;
-                imgCatalog.HeightRequest = h / 1.5;
-                imgLanguage.HeightRequest = h / 1.5;
-                imgOrder.HeightRequest = h / 1.5;
+                imgStores.HeightRequest = rowHeight / 1.5;
+                imgAbout.HeightRequest = rowHeight / 1.5;
+                imgCall.HeightRequest = rowHeight / 1.5;
+                imgCatalog.HeightRequest = rowHeight / 1.5;
+                imgLanguage.HeightRequest = rowHeight / 1.5;
+                imgOrder.HeightRequest = rowHeight / 1.5;
             }
-            grid.RowDefinitions.Add(new RowDefinition { Height = h });
-            grid.RowDefinitions.Add(new RowDefinition { Height = h });
-            grid.RowDefinitions.Add(new RowDefinition { Height = h });
+            grid.RowDefinitions.Add(new RowDefinition { Height = rowHeight });
+            grid.RowDefinitions.Add(new RowDefinition { Height = rowHeight });
+            grid.RowDefinitions.Add(new RowDefinition { Height = rowHeight });
         }
         //--------------------------------------------------------------------------------
         protected override async void OnAppearing()
@@ -127,10 +127,10 @@ namespace SelfOrder
                 // combination opens the store list for the user to choose.
                 if (storeID != 0 && groupID == 0)
                 {
-                    (bool answer, List<StoresClass> list) = await WebApiHelper.GetStores(null, source.Token, true, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID, 0, 0, 0, 0, 5);
-                    if (answer)
+                    (bool storesLoaded, List<StoresClass> stores) = await WebApiHelper.GetStores(null, source.Token, true, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID, 0, 0, 0, 0, 5);
+                    if (storesLoaded)
                     {
-                        var store = list[0];
+                        var store = stores[0];
                         // A closed store shows a warning and stops; no page is pushed.
                         if (!store.Status)
                         {
@@ -141,18 +141,17 @@ namespace SelfOrder
                         }
                         if (store.EnableCatalogs)
                         {
-                            (bool answer2, List<InventoryCatalogClass> list2) = await WebApiHelper.GetInventoryCatalog(source.Token, store.StoreID, store.DatabaseName);
-                            if (answer2)
+                            (bool catalogsLoaded, List<InventoryCatalogClass> catalogs) = await WebApiHelper.GetInventoryCatalog(source.Token, store.StoreID, store.DatabaseName);
+                            if (catalogsLoaded)
                             {
-                                string action = await DisplayActionSheet(SelfOrder.Resources.AppResources.CatalogSelection, SelfOrder.Resources.AppResources.Cancel, null, list2.Select(x => x.CatalogName).ToArray());
+                                string action = await DisplayActionSheet(SelfOrder.Resources.AppResources.CatalogSelection, SelfOrder.Resources.AppResources.Cancel, null, catalogs.Select(x => x.CatalogName).ToArray());
                                 if (action == SelfOrder.Resources.AppResources.Cancel || string.IsNullOrWhiteSpace(action))
                                     return;
                                 else
                                 {
                                     // Selects by catalog name, so with duplicate names the first
                                     // one wins. A name with no match yields 0.
-                                    int id = list2.Where(x => x.CatalogName == action).Select(x => x.CatalogID).FirstOrDefault();
-                                    store.CatalogID = id;
+                                    store.CatalogID = catalogs.Where(x => x.CatalogName == action).Select(x => x.CatalogID).FirstOrDefault();
                                     await Navigation.PushAsync(new ItemsPage(store));
                                 }
                             }

@@ -46,41 +46,41 @@ namespace SelfOrder
 
                 isBusy = true;
 
-                int store = CompanyInfoHelper.StoreID;
-                int group = CompanyInfoHelper.GroupID;
+                int storeID = CompanyInfoHelper.StoreID;
+                int groupID = CompanyInfoHelper.GroupID;
 
                 // A fixed store with no group goes straight to that store's items. Any other
                 // combination opens the store list instead.
-                if (store != 0 && group == 0)
+                if (storeID != 0 && groupID == 0)
                 {
-                    var answer1 = await WebApiHelper.GetStores(null, source.Token, true, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID, 0, 0, 0, 0, 5);
-                    if (answer1.status)
+                    var storesResult = await WebApiHelper.GetStores(null, source.Token, true, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID, 0, 0, 0, 0, 5);
+                    if (storesResult.status)
                     {
                         // Only the first store returned is used, and the list is read without a
                         // length check.
-                        var answerStores = answer1.data[0];
+                        var store = storesResult.data[0];
 
-                        if (!answerStores.Status && !answerStores.MenuNavigation)
+                        if (!store.Status && !store.MenuNavigation)
                         {
                             // The empty-string comparison means a null message is passed through
                             // to the alert unchanged.
-                            var message = answerStores.ClosedStoreMessage != "" ? answerStores.ClosedStoreMessage : AppResources.StoreIsClosed;
+                            var message = store.ClosedStoreMessage != "" ? store.ClosedStoreMessage : AppResources.StoreIsClosed;
 
-                            var answer = await this.DisplayAlert(AppResources.Warning, message, AppResources.MainPage2_MenuNavigation, AppResources.OK);
+                            var viewMenu = await this.DisplayAlert(AppResources.Warning, message, AppResources.MainPage2_MenuNavigation, AppResources.OK);
 
                             // Declining the alert cancels the order, while accepting it marks the
                             // store for menu navigation before the items open.
-                            if (!answer) return;
+                            if (!viewMenu) return;
 
-                            answerStores.MenuNavigation = true;
+                            store.MenuNavigation = true;
                         }
 
-                        if (answerStores.EnableCatalogs)
+                        if (store.EnableCatalogs)
                         {
-                            var answer2 = await WebApiHelper.GetInventoryCatalog(source.Token, answerStores.StoreID, answerStores.DatabaseName);
-                            if (answer2.status)
+                            var catalogsResult = await WebApiHelper.GetInventoryCatalog(source.Token, store.StoreID, store.DatabaseName);
+                            if (catalogsResult.status)
                             {
-                                var action = await this.DisplayActionSheet(AppResources.CatalogSelection, AppResources.Cancel, null, answer2.data.Select(x => x.CatalogName).ToArray());
+                                var action = await this.DisplayActionSheet(AppResources.CatalogSelection, AppResources.Cancel, null, catalogsResult.data.Select(x => x.CatalogName).ToArray());
 
                                 // Either Cancel or a blank choice (such as dismissing the sheet)
                                 // aborts the order.
@@ -88,15 +88,13 @@ namespace SelfOrder
                                     return;
 
                                 // If two catalogs share a name, the first one's ID is taken.
-                                var catalog = answer2.data.Where(x => x.CatalogName == action).Select(x => x.CatalogID).FirstOrDefault();
-
-                                answerStores.CatalogID = catalog;
-                                await Navigation.PushAsync(new ItemsPage(answerStores));
+                                store.CatalogID = catalogsResult.data.Where(x => x.CatalogName == action).Select(x => x.CatalogID).FirstOrDefault();
+                                await Navigation.PushAsync(new ItemsPage(store));
                             }
                         }
                         else
                         {
-                            await Navigation.PushAsync(new ItemsPage(answerStores));
+                            await Navigation.PushAsync(new ItemsPage(store));
                         }
                     }
                 }

@@ -15,7 +15,7 @@ namespace SelfOrder
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactPage : ContentPage
     {
-        private List<StoresClass> mItems;
+        private List<StoresClass> stores;
         private bool isAlreadyRun;
         /// <summary>
         /// Set on the first back tap and never cleared.
@@ -39,12 +39,12 @@ namespace SelfOrder
                 isAlreadyRun = true;
 
                 // Runs once per page instance, so returning from another screen does not reload
-                // stores. A null result leaves mItems null and both actions do nothing.
-                var res = await WebApiHelper.GetStores(null, source.Token, false, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID);
+                // stores. A null result leaves stores null and both actions do nothing.
+                var storesResult = await WebApiHelper.GetStores(null, source.Token, false, CompanyInfoHelper.StoreID, CompanyInfoHelper.GroupID);
 
-                if (res.Item2 != null)
+                if (storesResult.Item2 != null)
                 {
-                    mItems = res.Item2;
+                    stores = storesResult.Item2;
                 }
             }
         }
@@ -60,26 +60,26 @@ namespace SelfOrder
 
                 string numberStr = "";
 
-                if (mItems == null || mItems.Count == 0)
+                if (stores == null || stores.Count == 0)
                 {
                     return;
                 }
-                else if (mItems.Count == 1)
+                else if (stores.Count == 1)
                 {
                     // Phone may carry a label before a colon; only the text after the last colon
                     // is dialled, e.g. "Tel: 2101234567" gives "2101234567".
-                    numberStr = mItems[0].Phone.Split(':').Last().Trim();
+                    numberStr = stores[0].Phone.Split(':').Last().Trim();
                 }
                 else
                 {
-                    string action = await DisplayActionSheet("Παρακαλώ επιλέξτε κατάστημα", "Άκυρο", null, mItems.Select(x => x.Title).ToArray());
+                    string action = await DisplayActionSheet("Παρακαλώ επιλέξτε κατάστημα", "Άκυρο", null, stores.Select(x => x.Title).ToArray());
                     if (action == "Άκυρο" || string.IsNullOrWhiteSpace(action))
                     {
                         return;
                     }
 
                     // Stores sharing a title resolve to the first match.
-                    numberStr = mItems.Where(x => x.Title == action).Select(x => x.Phone.Split(':').Last().Trim()).FirstOrDefault();
+                    numberStr = stores.Where(x => x.Title == action).Select(x => x.Phone.Split(':').Last().Trim()).FirstOrDefault();
                 }
 
                 // Numbers shorter than 10 characters, or a store title matching nothing, lead to
@@ -102,17 +102,17 @@ namespace SelfOrder
 
                 List<string> receiver = new List<string>();
 
-                if (mItems == null || mItems.Count == 0)
+                if (stores == null || stores.Count == 0)
                 {
                     return;
                 }
-                else if (mItems.Count == 1)
+                else if (stores.Count == 1)
                 {
-                    receiver.Add(mItems[0].Email);
+                    receiver.Add(stores[0].Email);
                 }
                 else
                 {
-                    string action = await DisplayActionSheet("Παρακαλώ επιλέξτε κατάστημα", "Άκυρο", null, mItems.Select(x => x.Title).ToArray());
+                    string action = await DisplayActionSheet("Παρακαλώ επιλέξτε κατάστημα", "Άκυρο", null, stores.Select(x => x.Title).ToArray());
                     if (action == "Άκυρο" || string.IsNullOrWhiteSpace(action))
                     {
                         return;
@@ -120,7 +120,7 @@ namespace SelfOrder
 
                     // A title with no match adds a null entry, which still counts toward the
                     // single receiver.
-                    receiver.Add(mItems.Where(x => x.Title == action).Select(x => x.Email).FirstOrDefault());
+                    receiver.Add(stores.Where(x => x.Title == action).Select(x => x.Email).FirstOrDefault());
                 }
 
                 if (receiver.Count == 1)

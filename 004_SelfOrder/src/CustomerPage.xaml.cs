@@ -31,10 +31,10 @@ namespace SelfOrder
 
             // Both the back button and the title are pushed down by the status bar height so they
             // are not drawn under it.
-            int statusbarheight33 = DependencyService.Get<IStatusBar>().GetHeight();
+            int statusBarHeight = DependencyService.Get<IStatusBar>().GetHeight();
 
-            btnBack.Margin = new Thickness(0, statusbarheight33, 0, 0);
-            lblHeaderTitle.Margin = new Thickness(0, statusbarheight33, 40, 0);
+            btnBack.Margin = new Thickness(0, statusBarHeight, 0, 0);
+            lblHeaderTitle.Margin = new Thickness(0, statusBarHeight, 40, 0);
 
             this.locationID = locationID;
 
@@ -44,8 +44,6 @@ namespace SelfOrder
             var customer = DatabaseHelper.db().Query<CustomerClass>("Select * from CustomerClass where _id=?", customerID);
             if (customer.Count > 0)
             {
-                customerID = customer[0].id;
-
                 lblName.Text = customer[0].Name;
                 lblPhone.Text = customer[0].Phone;
                 lblAddressStreet.Text = customer[0].AddressStreet;
@@ -133,7 +131,7 @@ namespace SelfOrder
             await Navigation.PopAsync();
         }
 
-        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        private async void SelectLocation_Event(object sender, EventArgs e)
         {
             if (eventIsRaised)
                 return;
@@ -142,10 +140,10 @@ namespace SelfOrder
             await Task.Delay(100);
 
             // The store's areas are kept as JSON text and parsed on each tap.
-            var items = JsonConvert.DeserializeObject<List<LocationsClass>>(storeInfo.Locations);
+            var locations = JsonConvert.DeserializeObject<List<LocationsClass>>(storeInfo.Locations);
 
             // Areas are listed in ascending AA order. Only their names are shown.
-            string action = await DisplayActionSheet(AppResources.SelectAnArea, AppResources.Cancel, null, items.OrderBy(x => x.AA).Select(x => x.Location).ToArray());
+            string action = await DisplayActionSheet(AppResources.SelectAnArea, AppResources.Cancel, null, locations.OrderBy(x => x.AA).Select(x => x.Location).ToArray());
             // The sheet returns the cancel text when Cancel is picked and may return null when it
             // is dismissed. Both leave the current area unchanged.
             if (action == AppResources.Cancel || String.IsNullOrWhiteSpace(action))
@@ -157,7 +155,7 @@ namespace SelfOrder
      
             // The area is found again by its display name. If two areas share a name, the first
             // one in the list wins.
-            var location = items.Where(x => x.Location == action).FirstOrDefault();
+            var location = locations.Where(x => x.Location == action).FirstOrDefault();
             if (location != null)
             {
                 // The minimum order and delivery time of the chosen area are written into the

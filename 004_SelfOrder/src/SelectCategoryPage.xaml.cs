@@ -17,17 +17,17 @@ namespace SelfOrder
         /// pops itself and notifies the items screen at most once.
         /// </summary>
         bool eventIsRaised = false;
-        ItemsPage _frm;
+        ItemsPage _itemsPage;
 
-        public SelectCategoryPage(ObservableCollection<Models.CategoriesClass> itemsList, ItemsPage frm)
+        public SelectCategoryPage(ObservableCollection<Models.CategoriesClass> categories, ItemsPage itemsPage)
         {
             InitializeComponent();
 
             CloseWhenBackgroundIsClicked = true;
 
-            _frm = frm;
+            _itemsPage = itemsPage;
 
-            listviewCategories.ItemsSource = itemsList;
+            listviewCategories.ItemsSource = categories;
         }
 
         private async void SelectCategory_Event(VisualElement sender, TouchCompletedEventArgs args)
@@ -39,13 +39,13 @@ namespace SelfOrder
             await Task.Delay(100);
 
             var view = (StackLayout)sender;
-            var tmpItem = view.BindingContext as Models.CategoriesClass;
+            var category = view.BindingContext as Models.CategoriesClass;
 
             // The popup is popped before the items screen is told, so its handler runs with the
             // popup already gone.
             await PopupNavigation.Instance.PopAsync();
 
-            _frm.SelectedCategoryEvent(tmpItem.MainGroupItemName);
+            _itemsPage.SelectedCategoryEvent(category.MainGroupItemName);
         }
 
         private async void CloseButton_Event(VisualElement sender, TouchCompletedEventArgs args)
@@ -58,7 +58,7 @@ namespace SelfOrder
             await PopupNavigation.Instance.PopAsync();
 
             // An empty string tells the items screen no category was chosen.
-            _frm.SelectedCategoryEvent("");
+            _itemsPage.SelectedCategoryEvent("");
         }
     }
 }

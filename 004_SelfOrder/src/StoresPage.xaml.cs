@@ -62,8 +62,8 @@ namespace SelfOrder
                 
                 // TouchEffect is attached to the item template's inner StackLayout, so sender is
                 // always that StackLayout; its BindingContext is the tapped StoresClass.
-                var grid = (StackLayout)sender;
-                StoresClass item = grid.BindingContext as StoresClass;
+                var layout = (StackLayout)sender;
+                StoresClass item = layout.BindingContext as StoresClass;
                 if (!item.Status && !item.MenuNavigation)
                 {
                     string message = item.ClosedStoreMessage != "" ? item.ClosedStoreMessage : AppResources.StoreIsClosed;

@@ -21,11 +21,10 @@ namespace SelfOrder {
                 // A zero delivery time in the response falls back to the store's default, e.g.
                 // response 0 with store 30 shows 30.
                 int finalDeliveryTime = (orderResponse.DeliveryTime == 0) ? storeInfo.DeliveryTime : orderResponse.DeliveryTime;
-                int orderNumber = orderResponse.OrderNumber;
                 if (storeInfo.OrderMethod == 1 || storeInfo.OrderMethod == 2) {
                     lblSubtitle.Text = SelfOrder.Resources.AppResources.SuccessfulText + " " + finalDeliveryTime.ToString() + "'";
                 } else {
-                    lblSubtitle.Text = SelfOrder.Resources.AppResources.OrderNumberText + " " + orderNumber.ToString();
+                    lblSubtitle.Text = SelfOrder.Resources.AppResources.OrderNumberText + " " + orderResponse.OrderNumber.ToString();
                 }
             } else if (orderResponse.Status == 2) {
                 lblTitle.Text = SelfOrder.Resources.AppResources.NotSuccessfulTitle;

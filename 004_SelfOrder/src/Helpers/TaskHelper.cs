@@ -5,8 +5,8 @@ namespace SelfOrder.Helpers
     class TaskHelper
     {
         /// <summary>
-        /// Cancels and disposes the source; setting the parameter to null does not clear the
-        /// caller's reference, so the caller must not use it afterward.
+        /// Cancels and disposes the source; the caller's reference is left as it is, so the caller
+        /// must not use it afterward.
         /// </summary>
         public static void CancelTask(CancellationTokenSource source)
         {
@@ -14,7 +14,6 @@ namespace SelfOrder.Helpers
             {
                 source.Cancel();
                 source.Dispose();
-                source = null;
             }
         }
     }

@@ -26,8 +26,6 @@ namespace SelfOrder.Objects
         public TimePickerViewModel()
         {
             ObservableCollection<Object> listTime = new ObservableCollection<object>();
-            // This formatted value is never read; "mm" here would give minutes, not month.
-            var dt = DateTime.Now.ToString("dd/mm/yyy HH:mm:ss");
 
             // Hour and minute are read from one moment, so they cannot straddle an hour boundary.
             var now = DateTime.Now;

@@ -48,9 +48,7 @@ namespace SelfOrder.Helpers
 
                         if (responseMessage.IsSuccessStatusCode)
                         {
-                            var jsonIDsWithGroup = JsonConvert.DeserializeObject<List<InventoryCatalogClass>>(await responseMessage.Content.ReadAsStringAsync());
-
-                            return (true, jsonIDsWithGroup);
+                            return (true, JsonConvert.DeserializeObject<List<InventoryCatalogClass>>(await responseMessage.Content.ReadAsStringAsync()));
                         }//eof if success
                     }
                 }
@@ -70,11 +68,11 @@ namespace SelfOrder.Helpers
             try
             {
                 //ENDPOINT: "/api/InventoryCatalog/storeID"
-                var urL = serverIP + "/api/InventoryCatalog/" + storeID;
+                var url = serverIP + "/api/InventoryCatalog/" + storeID;
 
                 listview.IsRefreshing = true;
 
-                using (var message = new HttpRequestMessage(HttpMethod.Get, urL))
+                using (var message = new HttpRequestMessage(HttpMethod.Get, url))
                 {
                     using (var timeout = Timeout(token, 20))
                     using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
@@ -84,9 +82,9 @@ namespace SelfOrder.Helpers
                         {
                             var jsonIDsWithGroup = JsonConvert.DeserializeObject<List<BodyGroupDto>>(await responseMessage.Content.ReadAsStringAsync());
 
-                            List<InventoryMenuTitleClass> result1 = jsonIDsWithGroup.Select(bodyGroup => new InventoryMenuTitleClass(bodyGroup.Title, bodyGroup.Items)).ToList();
+                            List<InventoryMenuTitleClass> menuGroups = jsonIDsWithGroup.Select(bodyGroup => new InventoryMenuTitleClass(bodyGroup.Title, bodyGroup.Items)).ToList();
 
-                            listview.ItemsSource = result1;
+                            listview.ItemsSource = menuGroups;
 
                             result = true;
                         }
@@ -119,11 +117,11 @@ namespace SelfOrder.Helpers
 
                         if (responseMessage.IsSuccessStatusCode)
                         {
-                            var dt = JsonConvert.DeserializeObject<List<StoresGroupDto>>(await responseMessage.Content.ReadAsStringAsync());
-                            var result = dt.Select(bodyGroup => new StoresTitleClass(bodyGroup.Status, bodyGroup.Title, bodyGroup.Items)).ToList();
+                            var storeGroups = JsonConvert.DeserializeObject<List<StoresGroupDto>>(await responseMessage.Content.ReadAsStringAsync());
+                            var result = storeGroups.Select(bodyGroup => new StoresTitleClass(bodyGroup.Status, bodyGroup.Title, bodyGroup.Items)).ToList();
 
                             List<StoresClass> storesList = new List<StoresClass>();
-                            foreach (StoresGroupDto storeGroup in dt)
+                            foreach (StoresGroupDto storeGroup in storeGroups)
                             {
                                 foreach (StoresClass store in storeGroup.Items)
                                 {
@@ -240,9 +238,9 @@ namespace SelfOrder.Helpers
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
-                            var jsonIDsWithGroup = JsonConvert.DeserializeObject<List<InventoryExtrasClass>>(await responseMessage.Content.ReadAsStringAsync());
+                            var allExtras = JsonConvert.DeserializeObject<List<InventoryExtrasClass>>(await responseMessage.Content.ReadAsStringAsync());
 
-                            var extraValues = jsonIDsWithGroup.Where(x => x.Name != "-").ToList();
+                            var extraValues = allExtras.Where(x => x.Name != "-").ToList();
 
                             return (true, extraValues);
                         }
@@ -257,7 +255,7 @@ namespace SelfOrder.Helpers
 
         #region >--------------- SEND Order APIs ---------------<
 
-        public async static Task<(bool, int,string)> SendOrderItems(CancellationToken token, int id,List<OrderClass> orderClass)
+        public async static Task<(bool, int,string)> SendOrderItems(CancellationToken token, int id,List<OrderClass> orderItems)
         {
             int statusCode = 400;
             string error = "";
@@ -275,16 +273,16 @@ namespace SelfOrder.Helpers
                     //headers
                     var authByteArray = new System.Text.UTF8Encoding().GetBytes(email + ":" + password);
                     message.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(authByteArray));
-                    message.Content = new StringContent(JsonConvert.SerializeObject(orderClass), System.Text.Encoding.UTF8, "application/json");
+                    message.Content = new StringContent(JsonConvert.SerializeObject(orderItems), System.Text.Encoding.UTF8, "application/json");
 
                     using (var timeout = Timeout(token, 20))
                     using (var responseMessage = await HttpClientHelper.Request().SendAsync(message, timeout.Token))
                     {
-                        var isSucses = responseMessage.IsSuccessStatusCode;
+                        var isSuccess = responseMessage.IsSuccessStatusCode;
                         var code = (int)responseMessage.StatusCode;
-                        var respond = await responseMessage.Content.ReadAsStringAsync();
+                        var responseText = await responseMessage.Content.ReadAsStringAsync();
 
-                        return (isSucses, code, respond);
+                        return (isSuccess, code, responseText);
                     }
                 }
             }
@@ -312,9 +310,7 @@ namespace SelfOrder.Helpers
 
                         if (responseMessage.IsSuccessStatusCode)
                         {
-                            var jsonIDsWithGroup = JsonConvert.DeserializeObject<OrderMobileResponseClass>(await responseMessage.Content.ReadAsStringAsync());
-
-                            return (true, jsonIDsWithGroup);
+                            return (true, JsonConvert.DeserializeObject<OrderMobileResponseClass>(await responseMessage.Content.ReadAsStringAsync()));
                         }
                     }
                 }

@@ -42,7 +42,7 @@ namespace SelfOrder.Helpers.CardHelper
             }
             catch (Exception ex)
             {
-                return (500, "", ex.Message.ToString());
+                return (500, "", ex.Message);
             }
         }
     }
@@ -80,7 +80,7 @@ namespace SelfOrder.Helpers.CardHelper
             }
             catch (Exception ex)
             {
-                return (500, "", ex.Message.ToString());
+                return (500, "", ex.Message);
             }
         }
     }
@@ -130,7 +130,7 @@ namespace SelfOrder.Helpers.CardHelper
             }
             catch (Exception ex)
             {
-                return (500, "", ex.Message.ToString(), "");
+                return (500, "", ex.Message, "");
             }
         }
     }
@@ -175,7 +175,7 @@ namespace SelfOrder.Helpers.CardHelper
             }
             catch (Exception ex)
             {
-                return (500, "", ex.Message.ToString(), "");
+                return (500, "", ex.Message, "");
             }
         }
     }
@@ -218,9 +218,9 @@ namespace SelfOrder.Helpers.CardHelper
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
-                            var responseToken = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.CardModels.OrderCodeClass>(await responseMessage.Content.ReadAsStringAsync());
+                            var orderCodeResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.CardModels.OrderCodeClass>(await responseMessage.Content.ReadAsStringAsync());
 
-                            return (0, responseToken.orderCode, "");
+                            return (0, orderCodeResponse.orderCode, "");
                         }
                         else
                         {
@@ -233,7 +233,7 @@ namespace SelfOrder.Helpers.CardHelper
             }
             catch (Exception ex)
             {
-                return (500, "", ex.Message.ToString());
+                return (500, "", ex.Message);
             }
         }
     }
@@ -278,9 +278,9 @@ namespace SelfOrder.Helpers.CardHelper
                     {
                         if (responseMessage.IsSuccessStatusCode)
                         {
-                            var responseToken = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.CardModels.TransactionClass>(await responseMessage.Content.ReadAsStringAsync());
+                            var transactionResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.CardModels.TransactionClass>(await responseMessage.Content.ReadAsStringAsync());
 
-                            return (0, responseToken.transactionId, "");
+                            return (0, transactionResponse.transactionId, "");
                         }
                         else
                         {
@@ -293,7 +293,7 @@ namespace SelfOrder.Helpers.CardHelper
             }
             catch (Exception ex)
             {
-                return (500, "", ex.Message.ToString());
+                return (500, "", ex.Message);
             }
         }
     }

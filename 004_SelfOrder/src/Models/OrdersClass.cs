@@ -86,7 +86,7 @@ namespace SelfOrder.Models
         public int DeliveryTime { get; set; }
     }
 
-    public class OrderResponseClass1
+    public class OrderResponseClass
     {
         public int OrderNumber { get; set; }
         public int DeliveryTime { get; set; }

@@ -42,7 +42,7 @@ namespace TouchEffect
 		}
 	}
 
-	// Older name of the event arguments, still named by handlers in ExtrasPage.4.
+	// The base of the touch event arguments.
 	public class TouchEffectEventArgs : System.EventArgs { }
 }
 

@@ -7,8 +7,8 @@ using static Java.Lang.Object;
 
 namespace SelfOrder.Tests
 {
-	// 001's listener glue on the Mono.Android stand-in's JNI table, both directions.
-	public class ListView001Tests
+	// The list view binding's listener glue on the Mono.Android stand-in's JNI table, both directions.
+	public class DXListViewTests
 	{
 		// A gesture on the native list, called as Java code would: a JNI call on the list's Java side.
 		static bool Perform(DXListView list, string name, string sig, params JValue[] a)

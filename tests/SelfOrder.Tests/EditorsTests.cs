@@ -9,8 +9,8 @@ using Xunit;
 
 namespace SelfOrder.Tests
 {
-	// 002's chip groups (tapped as the presenter taps them) and TextEdit as CustomerPage uses it.
-	public class Editors002Tests
+	// The chip groups (tapped as the presenter taps them) and TextEdit as CustomerPage uses it.
+	public class EditorsTests
 	{
 		class Item
 		{

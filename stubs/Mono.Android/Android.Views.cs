@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (the phone's Android, not available here): the view and graphics core that the platform stand-in and 003 share.
+// Stand-in for Mono.Android (the phone's Android, not available here): the view and graphics core that the platform stand-in and the editor wrappers share.
 using System;
 using System.Collections.Generic;
 

@@ -16,15 +16,15 @@ using Native = DevExpress.Xamarin.Android.Editors;
 
 namespace SelfOrder.Tests
 {
-	// 003's wrappers on the Android stand-in, each made by its registered renderer as the platform makes it.
-	public class Wrappers003Tests
+	// The editor wrappers on the Android stand-in, each made by its registered renderer as the platform makes it.
+	public class EditorWrappersTests
 	{
 		static readonly global::Android.Content.Context context = new global::Android.App.Activity();
 
-		public Wrappers003Tests()
+		public EditorWrappersTests()
 		{
 			FormsTestPlatform.Init();
-			// 003 is loaded (this names its renderer), so its [assembly: ExportRenderer] attributes register.
+			// The wrappers' assembly is loaded (this names its renderer), so its [assembly: ExportRenderer] attributes register.
 			Assert.NotNull(typeof(ComboBoxEditRenderer));
 			Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
 		}

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (the phone's Android, not available here): the text view, input, unit and drawable members the DevExpress editor wrappers (003) call.
+// Stand-in for Mono.Android (the phone's Android, not available here): the text view, input, unit and drawable members the DevExpress editor wrappers call.
 using System;
 using System.Collections.Generic;
 
